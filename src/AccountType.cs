@@ -1,0 +1,9 @@
+/// <summary>
+/// Guest is the zero value, so a default AccountType is Guest.
+/// </summary>
+public enum AccountType
+{
+    Guest,
+    Facebook,
+    Twitter,
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class BaseAds : MonoBehaviour {
+    /// <summary>
+    /// Static, so every ads component shares one SDK init state.
+    /// </summary>
+    protected static bool Initialized = false;
+    protected AdsManager m_AdsManager;
+
+    public virtual void Init(AdsManager adsManager)
+    {
+        m_AdsManager = adsManager;
+    }
+
+    protected virtual void ChangeCanViewAds(bool b)
+    {
+        m_AdsManager.ChangeCanViewAds(b);
+    }
+
+    protected virtual void ViewAdsCompleted()
+    {
+        m_AdsManager.ViewAdsCompleted();
+    }
+
+    public virtual void ViewAds()
+    {
+    }
+}

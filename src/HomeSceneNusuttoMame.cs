@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class HomeSceneNusuttoMame : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

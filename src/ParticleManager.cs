@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ParticleManager : MonoBehaviour {
+
+	void Start () {
+	
+	}
+}

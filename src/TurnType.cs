@@ -1,0 +1,12 @@
+public enum TurnType
+{
+    /// <summary>
+    /// None means no active turn; TurnManager then skips Update and Exit.
+    /// </summary>
+    None,
+    Player,
+    Enemy,
+    MouseFruit,
+    MamezouTurn,
+    NusuttoMameTurn,
+}
