@@ -86,7 +86,7 @@ public class BattleItemSlot : UIBase
         }
 
         // The cast throws if the Playing state is not a BattlePlayingState.
-        if (((Battle.TurnBase.BattlePlayingState)GameManager.Instance.battleManager.battleSystem.GetState(BattleState.Playing)).GetTurn() !=
+        if (((Battle.TurnBase.BattlePlayingState)((Battle.TurnBase.TurnBaseBattleSystem)GameManager.Instance.battleManager.battleSystem).GetState(BattleState.Playing)).GetTurn() !=
             TurnType.Player)
         {
             return;

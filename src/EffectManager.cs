@@ -8,7 +8,7 @@ using UnityEngine;
 public class EffectManager
 {
     private static PoolComponentManager<Transform> m_Effects = new PoolComponentManager<Transform>();
-    public static void Play(string path, Transform parent, Vector3 pos, bool loop, bool CreateforPool = false, Action<GameObject> loaded = null)
+    public static void Play(string path, Transform parent, Vector3 pos, bool loop = false, bool CreateforPool = false, Action<GameObject> loaded = null)
     {
         Transform t = m_Effects.GetNotActive(path);
         if (t != null)

@@ -33,7 +33,7 @@ public class FullSettingUI : UIBase
     {
         base.Init();
         // Shown at the origin and hidden 1136 units below it, so the panel slides up and down.
-        SetUIStyle(new UIStyle.MovementStyleUI(this, new Vector3(0, 0, 0), new Vector3(0, -1136, 0)));
+        SetUIStyle(new UIStyle.MovementObjectStyleUI(this, rectTransform, new Vector3(0, -1136, 0), new Vector3(0, 0, 0), new Vector3(0, -1136, 0)));
         m_WebViewSettingUI.Init();
     }
 

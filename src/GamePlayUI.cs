@@ -221,7 +221,7 @@ public class GamePlayUI : UIBase
         SoundManager.PlaySound(SoundName.Sound_EatFruit);
         // The special flags and conditions are set only for special fruits. Other fruit names fall
         // through the switch with no effect.
-        if (fruitSpecial != FruitSpecial.None)
+        if (fruitSpecial != FruitSpecial.Normal)
         {
             switch (fname)
             {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Boomlagoon.JSON;
 
 public class MaioAdsAndroidManager : BaseAds {
     private static bool canShow = false;

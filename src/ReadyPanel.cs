@@ -18,7 +18,7 @@ public class ReadyPanel : MonoBehaviour {
     /// 0.5–0.75 s.
     /// </summary>
     void Start () {
-        Welrovo.Util.EventDispatcher.AddEventListener("PlayGoPanel", OnShowGo);
+        Mogo.Util.EventDispatcher.AddEventListener("PlayGoPanel", OnShowGo);
         GameManager.DoDelay(this, 1f, () =>
         {
             imgReady.rectTransform.DOAnchorPos(Vector3.zero, 1).SetDelay(0.2f).SetEase(Ease.OutBounce).OnStepComplete(CompletePos);
@@ -30,7 +30,7 @@ public class ReadyPanel : MonoBehaviour {
     private void OnDestroy()
     {
         // Removes the listener so the dispatcher does not call a destroyed panel.
-        Welrovo.Util.EventDispatcher.RemoveEventListener("PlayGoPanel", OnShowGo);
+        Mogo.Util.EventDispatcher.RemoveEventListener("PlayGoPanel", OnShowGo);
     }
 
     private void OnShowGo()

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using System.Collections;
+using Pathfinding;
 
 /// <summary>
 /// Chooses one next cell per ghost each pass and hands the queue to EnemyManager. Pink always

@@ -1,4 +1,3 @@
-using AI.BehaviorTree.Nodes;
 using UnityEngine;
 
 namespace AI.BehaviorTree.Instances
