@@ -49,7 +49,7 @@ public static class Program
                     Host.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
                     break;
                 case "click":
-                    Click(line.Substring(6).Trim());
+                    Click(words[1], words.Length > 2 ? int.Parse(words[2]) : 1);
                     break;
                 case "down":
                     Host.PointerDown(Point(words));
@@ -111,13 +111,13 @@ public static class Program
         }
     }
 
-    /// <summary>The first active, interactable button on an object of that name, clicked as a touch would.</summary>
-    private static void Click(string name)
+    /// <summary>The n-th active, interactable button on an object of that name, clicked as a touch would.</summary>
+    private static void Click(string name, int n)
     {
         foreach (GameObject go in Host.Roots().SelectMany(Active))
         {
             Button b = go.GetComponent<Button>();
-            if (go.name == name && b != null && b.enabled && b.interactable)
+            if (go.name == name && b != null && b.enabled && b.interactable && --n == 0)
             {
                 b.onClick.Invoke();
                 Host.Frame();
@@ -170,6 +170,9 @@ public static class Program
             SpriteRenderer sprite = go.GetComponent<SpriteRenderer>();
             if (sprite != null && sprite.enabled && sprite.sprite != null)
                 shows += " <" + sprite.sprite.name + ">";
+            Slider slider = go.GetComponent<Slider>();
+            if (slider != null)
+                shows += string.Format(CultureInfo.InvariantCulture, " [slider {0:0.##}]", slider.value);
             Button button = go.GetComponent<Button>();
             if (button != null && button.enabled && button.interactable)
                 shows += " [button]";

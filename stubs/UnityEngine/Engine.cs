@@ -222,8 +222,7 @@ namespace UnityEngine
             s_Time += s_DeltaTime;
 
             Input.BeginFrame();
-            if (EarlyTick != null)
-                EarlyTick();
+            Raise(EarlyTick);
 
             RunStarts();
             Physics2D.CheckTriggers();
@@ -248,8 +247,7 @@ namespace UnityEngine
             }
             RunInvokes();
             ResumeCoroutines(false);
-            if (LateTick != null)
-                LateTick();
+            Raise(LateTick);
             ResumeCoroutines(true);
             RunDestroys();
             s_Behaviours.RemoveAll(mb => mb.m_Destroyed);
@@ -258,6 +256,23 @@ namespace UnityEngine
                 string scene = s_PendingScene;
                 s_PendingScene = null;
                 LoadSceneNow(scene);
+            }
+        }
+
+        private static void Raise(Action hooks)
+        {
+            if (hooks == null)
+                return;
+            foreach (Action a in hooks.GetInvocationList())
+            {
+                try
+                {
+                    a();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
         }
 
