@@ -49,7 +49,7 @@ public static class Program
                     Host.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
                     break;
                 case "click":
-                    Click(words[1], words.Length > 2 ? int.Parse(words[2]) : 1);
+                    Click(words[1], words.Length > 2 ? words[2] : null);
                     break;
                 case "down":
                     Host.PointerDown(Point(words));
@@ -111,13 +111,16 @@ public static class Program
         }
     }
 
-    /// <summary>The n-th active, interactable button on an object of that name, clicked as a touch would.</summary>
-    private static void Click(string name, int n)
+    /// <summary>
+    /// The first active, interactable button on an object of that name, and when a label is given,
+    /// one that shows it as a text or a sprite, clicked as a touch would.
+    /// </summary>
+    private static void Click(string name, string label)
     {
         foreach (GameObject go in Host.Roots().SelectMany(Active))
         {
             Button b = go.GetComponent<Button>();
-            if (go.name == name && b != null && b.enabled && b.interactable && --n == 0)
+            if (go.name == name && b != null && b.enabled && b.interactable && (label == null || Shows(go, label)))
             {
                 b.onClick.Invoke();
                 Host.Frame();
@@ -125,6 +128,12 @@ public static class Program
             }
         }
         Console.Out.WriteLine("error: no active button " + name);
+    }
+
+    private static bool Shows(GameObject go, string label)
+    {
+        return go.GetComponentsInChildren<Text>().Any(t => t.text == label)
+            || go.GetComponentsInChildren<Image>().Any(i => i.sprite != null && i.sprite.name == label);
     }
 
     private static int Depth(Transform t)
