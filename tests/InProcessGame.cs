@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using UnityEngine.Headless;
+using Xunit;
+
+namespace Tests
+{
+    [CollectionDefinition("InProcess", DisableParallelization = true)]
+    public class InProcessCollection
+    {
+    }
+
+    /// <summary>
+    /// The game booted once in this test process, on a fresh data folder, for the tests that must
+    /// call into it (the engine has one world per process). Tests using it go in the "InProcess"
+    /// collection.
+    /// </summary>
+    public static class InProcessGame
+    {
+        private static readonly object s_Lock = new object();
+        private static bool s_Started;
+
+        /// <summary>Runs the commands (separated by ';' or new lines) and returns what they printed.</summary>
+        public static string Run(string commands)
+        {
+            lock (s_Lock)
+            {
+                TextWriter console = Console.Out;
+                StringWriter output = new StringWriter();
+                Console.SetOut(output);
+                try
+                {
+                    if (!s_Started)
+                    {
+                        s_Started = true;
+                        Environment.SetEnvironmentVariable("GAME_DATA_DIR", GameRun.NewDataDir());
+                        File.WriteAllText(Path.Combine(Environment.GetEnvironmentVariable("GAME_DATA_DIR"), "PlayerPrefs.json"), "{\"FirstLogin\": 1}");
+                        Host.Start("HomeSceneShare");
+                    }
+                    foreach (string line in commands.Split(';', '\n'))
+                        Program.Run(line.Trim());
+                }
+                finally
+                {
+                    Console.SetOut(console);
+                }
+                return output.ToString();
+            }
+        }
+    }
+}
