@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine.Headless;
 using Xunit;
@@ -33,6 +34,8 @@ namespace Tests
                     if (!s_Started)
                     {
                         s_Started = true;
+                        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+                        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
                         Environment.SetEnvironmentVariable("GAME_DATA_DIR", GameRun.NewDataDir());
                         File.WriteAllText(Path.Combine(Environment.GetEnvironmentVariable("GAME_DATA_DIR"), "PlayerPrefs.json"), "{\"FirstLogin\": 1}");
                         Host.Start("HomeSceneShare");
