@@ -26,7 +26,7 @@ public class GetKeyUI : UIBase
 	public void SetStage(int stage)
 	{
 		m_Stage = stage;
-		lblText.text = string.Format("Floor{0}が開放されました！", m_Stage);
+		lblText.text = string.Format("Floor{0}が開放されました！", (m_Stage - 1) / 10 + 1);
 	}
 	
 	public void OnButtonExit_Click()

@@ -15,15 +15,19 @@ namespace Tests
             return dir;
         }
 
-        /// <summary>Feeds the commands to a new run on that data folder and returns what it printed.</summary>
-        public static string Run(string dataDir, string commands, IDictionary<string, string> env = null)
+        /// <summary>
+        /// Feeds the commands to a new run on that data folder and returns what it printed. gameDir
+        /// is the folder of the Game.dll to run, by default the test output.
+        /// </summary>
+        public static string Run(string dataDir, string commands, IDictionary<string, string> env = null, string gameDir = null)
         {
-            ProcessStartInfo psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Game.dll"))
+            gameDir = gameDir ?? AppContext.BaseDirectory;
+            ProcessStartInfo psi = new ProcessStartInfo("dotnet", Path.Combine(gameDir, "Game.dll"))
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
                 UseShellExecute = false,
-                WorkingDirectory = AppContext.BaseDirectory
+                WorkingDirectory = gameDir
             };
             psi.Environment["GAME_DATA_DIR"] = dataDir;
             psi.Environment["GAME_RANDOM_SEED"] = "1";

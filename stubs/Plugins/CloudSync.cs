@@ -33,17 +33,19 @@ namespace CloudSync
         /// <summary>Answers this device's identity, made and registered with the service on first use.</summary>
         public void GetIdentity(Action<string> done)
         {
-            Engine.Later(Delay, () =>
+            Engine.Later(Delay, () => done(Identity()));
+        }
+
+        private string Identity()
+        {
+            string id = IdentityId;
+            if (id == null)
             {
-                string id = IdentityId;
-                if (id == null)
-                {
-                    id = Guid.NewGuid().ToString("N");
-                    Directory.CreateDirectory(Path.Combine(ServiceDir, id));
-                    File.WriteAllText(IdentityCache, id);
-                }
-                done(id);
-            });
+                id = Guid.NewGuid().ToString("N");
+                Directory.CreateDirectory(Path.Combine(ServiceDir, id));
+                File.WriteAllText(IdentityCache, id);
+            }
+            return id;
         }
 
         /// <summary>Links a login of a provider (its access token) to this device's identity.</summary>
@@ -84,15 +86,19 @@ namespace CloudSync
             });
         }
 
-        /// <summary>Replaces a dataset of this device's identity with these records, one "key=value" a line.</summary>
+        /// <summary>
+        /// Replaces a dataset of this device's identity with these records, one "key=value" a line.
+        /// The records are kept at once, as the service's local store keeps them, so a save made as
+        /// the game quits is not lost; done is called when the sync answers, a moment later.
+        /// </summary>
         public void Save(string dataset, Dictionary<string, string> records, Action done)
         {
-            GetIdentity(id =>
+            List<string> lines = new List<string>();
+            foreach (KeyValuePair<string, string> r in records)
+                lines.Add(r.Key + "=" + r.Value);
+            File.WriteAllLines(Path.Combine(ServiceDir, Identity(), dataset + ".txt"), lines);
+            Engine.Later(Delay, () =>
             {
-                List<string> lines = new List<string>();
-                foreach (KeyValuePair<string, string> r in records)
-                    lines.Add(r.Key + "=" + r.Value);
-                File.WriteAllLines(Path.Combine(ServiceDir, id, dataset + ".txt"), lines);
                 if (done != null)
                     done();
             });
