@@ -169,7 +169,7 @@ public static class Program
             string shows = string.Empty;
             Text text = go.GetComponent<Text>();
             if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
-                shows += " \"" + text.text.Replace("\n", "\\n") + "\"";
+                shows += " \"" + text.text.Replace("\r", "\\r").Replace("\n", "\\n") + "\"";
             TextMesh mesh = go.GetComponent<TextMesh>();
             if (mesh != null && !string.IsNullOrEmpty(mesh.text))
                 shows += " \"" + mesh.text + "\"";

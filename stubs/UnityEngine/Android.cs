@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's Java bridge to the Android device (AndroidJavaClass,
 // AndroidJavaObject), kept plain: each call is printed and answers the type's default, since no
-// device is there. The ad SDK's bridge class "maiounitysample.maiounitylibrary.MaioBridge" is the
+// device is there (a Java object answer is a plain object of that name, so calls can go on). The ad SDK's bridge class "maiounitysample.maiounitylibrary.MaioBridge" is the
 // ad service's stand-in: init keeps the GameObject name it is given, getSdkVersion answers a
 // version, and show plays an ad for a few seconds of game time, then sends
 // OnFinishedAdEventHandler("false") to that GameObject.
@@ -30,7 +30,7 @@ namespace UnityEngine
 
         public T CallStatic<T>(string methodName, params object[] args) { return Invoke<T>(methodName, args); }
 
-        public T GetStatic<T>(string fieldName) { return default(T); }
+        public T GetStatic<T>(string fieldName) { return Default<T>(m_ClassName + "." + fieldName); }
 
         public void Dispose()
         {
@@ -41,7 +41,12 @@ namespace UnityEngine
             if (m_ClassName == MaioBridge)
                 return Maio<T>(method, args);
             Debug.Log("[Java] " + m_ClassName + "." + method + "(" + string.Join(", ", args.Select(a => a is AndroidJavaObject ? ((AndroidJavaObject)a).m_ClassName : Convert.ToString(a))) + ")");
-            return default(T);
+            return Default<T>(m_ClassName + "." + method);
+        }
+
+        private static T Default<T>(string name)
+        {
+            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(name) : default(T);
         }
 
         private static T Maio<T>(string method, object[] args)
