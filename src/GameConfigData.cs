@@ -2,31 +2,10 @@ using UnityEngine;
 using System.Xml.Serialization;
 
 /// <summary>
-/// Shape of the game config XML, with root element "GameConfig". For example:
-/// <code>
-/// &lt;GameConfig&gt;
-///   &lt;Version&gt;1&lt;/Version&gt;
-///   &lt;LifeRecoveryTime&gt;1800&lt;/LifeRecoveryTime&gt;
-///   &lt;DelayGetHeartByAds&gt;1800&lt;/DelayGetHeartByAds&gt;
-///   &lt;DelayGetLollipopByAds&gt;1800&lt;/DelayGetLollipopByAds&gt;
-///   &lt;AmountLollipopViewAds&gt;5&lt;/AmountLollipopViewAds&gt;
-///   &lt;AnimationDelay&gt;5&lt;/AnimationDelay&gt;
-///   &lt;AppStoreUrl&gt;...&lt;/AppStoreUrl&gt;
-///   &lt;GooglePlayUrl&gt;...&lt;/GooglePlayUrl&gt;
-///   &lt;Floors&gt;
-///     &lt;Floor FloorNumber="1" NumberOfRequiredFruits="0"&gt;
-///       &lt;Stages&gt;
-///         &lt;Stage Level="1" XMLFile="Map_1.xml" MaxFruit="2" X="-180" Y="320"&gt;
-///           &lt;Conditions&gt;&lt;Condition Type="Cookie" Amount="5" /&gt;&lt;/Conditions&gt;
-///           &lt;Fruits&gt;&lt;Fruit ID="0" X="-30" Y="40" /&gt;&lt;Fruit ID="1" X="30" Y="40" /&gt;&lt;/Fruits&gt;
-///         &lt;/Stage&gt;
-///       &lt;/Stages&gt;
-///     &lt;/Floor&gt;
-///   &lt;/Floors&gt;
-/// &lt;/GameConfig&gt;
-/// </code>
-/// Times are in seconds. A stage without Conditions has a null ConditionContainer; one without
-/// Fruits has an empty FruitContainer.
+/// Shape of the game config XML (Resources Pacman/GameConfig), with root element "GameConfig":
+/// the settings, then Floors/Floor, each with Stages/Stage holding optional Conditions/Condition
+/// and Fruits/Fruit. Times are in seconds. A stage without Conditions has a null
+/// ConditionContainer; one without Fruits has an empty FruitContainer.
 /// </summary>
 [XmlRoot("GameConfig")]
 public class GameConfigData

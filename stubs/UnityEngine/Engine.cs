@@ -31,8 +31,6 @@ namespace UnityEngine
 
         /// <summary>Per-frame work of the other stand-ins (tweens, timers, requests), after coroutines.</summary>
         internal static event Action LateTick;
-        /// <summary>Work at the start of a frame, before Start and Update.</summary>
-        internal static event Action EarlyTick;
 
         /// <summary>Runs an action once after some seconds of unscaled game time, for the service stand-ins.</summary>
         internal static void Later(float seconds, Action action)
@@ -222,7 +220,6 @@ namespace UnityEngine
             s_Time += s_DeltaTime;
 
             Input.BeginFrame();
-            Raise(EarlyTick);
 
             RunStarts();
             Physics2D.CheckTriggers();
