@@ -137,6 +137,7 @@ public class EnemyManager
             ghost.DeIjike();
             HUDManagerUI.Instance.HideGhostIjikeStep(ghost);
         }
+        SoundManager.StopSoundLoop(SoundName.Sound_GhostIjike);
     }
 
     /// <summary>
