@@ -15,7 +15,7 @@ namespace Tests
     public class BattleTests
     {
         /// <summary>A returning player whose newest stage is this one, with 5 hearts.</summary>
-        private static string Profile(int stage)
+        internal static string Profile(int stage)
         {
             string dir = GameRun.NewDataDir();
             File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"FirstLogin\":1,\"idUser\":\"p1\",\"accountType\":0,\"CurrentStage\":" + stage +
@@ -25,7 +25,7 @@ namespace Tests
         }
 
         /// <summary>Plays the stage from its dish until the player's turn, then the commands; the looks (look i is [i]).</summary>
-        private static string[] Play(string dir, int stage, string commands)
+        internal static string[] Play(string dir, int stage, string commands)
         {
             string wait = stage == 5 ? "11" : "7";
             return GameRun.Run(dir, "wait 6;click FloorDishUI(Clone) " + stage + ";wait 1;click btnPlay;wait " + wait + ";" + commands).Split("> look");
@@ -36,7 +36,7 @@ namespace Tests
         /// and waits 2 s for the moves; "@x,y" taps that screen position and waits 3 s; "wS" waits S s;
         /// "L" looks.
         /// </summary>
-        private static string Moves(int stage, string path)
+        internal static string Moves(int stage, string path)
         {
             int top = stage == 2 ? 868 : 808;
             return string.Concat(path.Split(' ').Select(s =>
@@ -124,7 +124,7 @@ namespace Tests
         }
 
         /// <summary>The win path of stage 1: the power cookie, the ghost, both cookies, the cherry, the goal.</summary>
-        private const string WinPath = "3,1 2,2 1,3 1,2 2,1 2,0 3,0 4,1 4,2 3,3 2,3 1,4 0,4";
+        internal const string WinPath = "3,1 2,2 1,3 1,2 2,1 2,0 3,0 4,1 4,2 3,3 2,3 1,4 0,4";
 
         [Fact]
         public void Job3_EatingAPowerCookieTheGhostACookieAndAFruit()

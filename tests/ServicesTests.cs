@@ -280,4 +280,35 @@ namespace Tests
             Assert.Equal(hearts - 1, heartsAfter);
         }
     }
+
+    /// <summary>Share (job 5): the pause menu shares a screenshot, the clear screen the store link.</summary>
+    public class ShareTests
+    {
+        [Fact]
+        public void Job5_PictureShareHidesThePauseMenuSharesTheScreenshotAndComesBack()
+        {
+            string dir = BattleTests.Profile(1);
+            string[] looks = BattleTests.Play(dir, 1, "click btnSetting;wait 1;click btnShare;wait 1;look;wait 9;look");
+
+            Assert.DoesNotContain("btnResume", looks[1]);
+            Assert.Contains("Loading <loading>", looks[1]);
+            Assert.Contains("[Java] android.content.Intent.setType(image/*)", looks[1]);
+            Assert.Contains("startActivity(android.content.Intent)", looks[1]);
+            Assert.Contains("btnResume <btn_resume> [button]", looks[2]);
+            Assert.DoesNotContain("Loading <loading>", looks[2]);
+            Assert.False(File.Exists(Path.Combine(dir, "Pacman.png")));
+        }
+
+        [Fact]
+        public void Job5_LinkShareSendsTheStoreLinkAndTheOverlayHidesAgain()
+        {
+            string[] looks = BattleTests.Play(BattleTests.Profile(1), 1, BattleTests.Moves(1, BattleTests.WinPath) +
+                "wait 3;click btnShare;wait 0.5;look;wait 7;look");
+
+            Assert.Contains("Loading <loading>", looks[1]);
+            Assert.Contains("[Java] android.content.Intent.putExtra(, https://apps.example.com/maze)", looks[0]);
+            Assert.Contains("btnShare <btn_share> [button]", looks[2]);
+            Assert.DoesNotContain("Loading <loading>", looks[2]);
+        }
+    }
 }
