@@ -6,37 +6,21 @@ using UnityEngine;
 /// </summary>
 public class EnenyMarkReview
 {
-    private Sprite m_Sprite;
-    private List<GameObject> m_Marks = new List<GameObject>();
+    private SpriteMarks m_Marks = new SpriteMarks("EnemyMark", 2);
 
     public void ShowMark(List<Cell> cells)
     {
-        HideMark();
         MapManager mapManager = GameManager.Instance.battleManager.mapManager;
-        if (m_Sprite == null)
-            m_Sprite = Sprite.Create(new Texture2D(100, 100) { name = "Mark" }, new Rect(0, 0, 100, 100), new Vector2(0.5f, 0.5f));
-        for (int i = 0; i < cells.Count; i++)
+        List<Vector3> positions = new List<Vector3>();
+        foreach (var cell in cells)
         {
-            if (i == m_Marks.Count)
-            {
-                GameObject go = new GameObject("Mark");
-                SpriteRenderer sprite = go.AddComponent<SpriteRenderer>();
-                sprite.sprite = m_Sprite;
-                sprite.sortingOrder = 2;
-                go.transform.SetParent(mapManager.root, false);
-                m_Marks.Add(go);
-            }
-            m_Marks[i].transform.position = mapManager.GetPosByCell(cells[i]);
-            m_Marks[i].SetActive(true);
+            positions.Add(mapManager.GetPosByCell(cell));
         }
+        m_Marks.Show(positions, SpriteConstant.Instance.DotPink);
     }
 
     public void HideMark()
     {
-        foreach (var mark in m_Marks)
-        {
-            if (mark != null)
-                mark.SetActive(false);
-        }
+        m_Marks.Hide();
     }
 }

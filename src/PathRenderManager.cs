@@ -6,8 +6,6 @@ using UnityEngine;
 /// </summary>
 public class PathRenderManager
 {
-    private static Sprite m_PathSprite;
-
     private EntityCharacter m_Owner;
     private Vector3 m_Start;
     private Transform m_Segment;
@@ -21,12 +19,9 @@ public class PathRenderManager
     {
         if (m_Owner.characterType != CharacterType.Pacman)
             return;
-        if (m_PathSprite == null)
-            m_PathSprite = Sprite.Create(new Texture2D(100, 100) { name = "Path" }, new Rect(0, 0, 100, 100), new Vector2(0.5f, 0.5f));
-
         GameObject go = new GameObject("Path");
         SpriteRenderer sprite = go.AddComponent<SpriteRenderer>();
-        sprite.sprite = m_PathSprite;
+        sprite.sprite = SpriteConstant.Instance.DotGreen;
         sprite.sortingOrder = 2;
         go.transform.SetParent(GameManager.Instance.battleManager.mapManager.root, false);
         m_Segment = go.transform;
