@@ -222,7 +222,6 @@ namespace UnityEngine
             Input.BeginFrame();
 
             RunStarts();
-            Physics2D.CheckTriggers();
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
             {
                 if (mb.m_Started && !mb.m_Destroyed && mb.enabled && mb.m_GameObject.activeInHierarchy)
@@ -245,6 +244,7 @@ namespace UnityEngine
             RunInvokes();
             ResumeCoroutines(false);
             Raise(LateTick);
+            Physics2D.CheckTriggers();
             ResumeCoroutines(true);
             RunDestroys();
             s_Behaviours.RemoveAll(mb => mb.m_Destroyed);
