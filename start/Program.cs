@@ -122,8 +122,7 @@ public static class Program
             Button b = go.GetComponent<Button>();
             if (go.name == name && b != null && b.enabled && b.interactable && (label == null || Shows(go, label)))
             {
-                b.onClick.Invoke();
-                Host.Frame();
+                Host.Frame(b.onClick.Invoke);
                 return;
             }
         }

@@ -211,7 +211,8 @@ namespace UnityEngine
             return Application.targetFrameRate > 0 ? 1f / Application.targetFrameRate : 1f / 60f;
         }
 
-        internal static void Frame()
+        /// <summary>One frame; a touch, when given, is handled at the start of the Update phase, after Start.</summary>
+        internal static void Frame(Action touch = null)
         {
             s_FrameCount++;
             s_UnscaledDeltaTime = FrameTime();
@@ -222,6 +223,8 @@ namespace UnityEngine
             Input.BeginFrame();
 
             RunStarts();
+            if (touch != null)
+                Raise(touch);
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
             {
                 if (mb.m_Started && !mb.m_Destroyed && mb.enabled && mb.m_GameObject.activeInHierarchy)
@@ -544,7 +547,8 @@ namespace UnityEngine.Headless
             Engine.Frame();
         }
 
-        public static void Frame() { Engine.Frame(); }
+        /// <summary>Runs one frame; a touch given is handled in it, as the UI's event system handles one.</summary>
+        public static void Frame(Action touch = null) { Engine.Frame(touch); }
 
         /// <summary>Runs as many frames as the seconds of game time take at the target frame rate.</summary>
         public static void Run(float seconds)
