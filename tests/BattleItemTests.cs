@@ -1,8 +1,4 @@
-using System;
-using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Text.Json.Nodes;
 using Xunit;
 
 namespace Tests
@@ -13,27 +9,10 @@ namespace Tests
     /// </summary>
     public class BattleItemTests
     {
-        private const string ToBattle = "wait 6;click FloorDishUI(Clone) 1;wait 1;click btnPlay;wait 7;";
-
-        /// <summary>A returning player on stage 1 with these lollipops and items.</summary>
-        private static string Profile(int lollipops, string items = "1:2|2:2|3:2|", string extra = "")
-        {
-            string dir = GameRun.NewDataDir();
-            string now = DateTime.Now.ToString(CultureInfo.InvariantCulture);
-            File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"FirstLogin\": 1, \"idUser\": \"tester\", \"CurrentStage\": 1, " +
-                "\"heartCount\": 5, \"LollipopCount\": " + lollipops + ", \"lastTimeAddHeart\": \"" + now + "\", \"Items\": \"" + items + "\"" + extra + "}");
-            return dir;
-        }
-
         private static string[] Play(string dir, string commands)
         {
             // Each look's screen, without the commands after it.
-            return GameRun.Run(dir, ToBattle + commands).Split("> look").Select(s => s.Split("\n> ")[0]).ToArray();
-        }
-
-        private static JsonNode Prefs(string dir)
-        {
-            return JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json")));
+            return BattleTests.Play(dir, 1, commands).Select(s => s.Split("\n> ")[0]).ToArray();
         }
 
         /// <summary>A tap on cell (r, c), then the moves' time.</summary>
@@ -58,7 +37,7 @@ namespace Tests
         [Fact]
         public void ItemsJob()
         {
-            string[] looks = Play(Profile(0), "click btnBattleItemUI(Clone) item_gummy_candy;wait 1;look;click btnExitItemInfo;wait 1;look;" +
+            string[] looks = Play(GameRun.Profile("{}"), "click btnBattleItemUI(Clone) item_gummy_candy;wait 1;look;click btnExitItemInfo;wait 1;look;" +
                 "click btnBattleItemUI(Clone) item_meringue_cookie;" + Use + "look;" +
                 "click btnBattleItemUI(Clone) item_barrier_jelly;" + Use + "click btnSetting;wait 1;look;" + Tap(3, 3) + "look;" +
                 "click btnBattleItemUI(Clone) item_gummy_candy;" + Use + "look");
@@ -81,7 +60,7 @@ namespace Tests
         [Fact]
         public void ItemShopJob()
         {
-            string dir = Profile(25, "1:0|2:0|3:2|");
+            string dir = GameRun.Profile("{\"LollipopCount\": 25, \"Items\": \"1:0|2:0|3:2|\"}");
             string[] looks = Play(dir, "click btnBattleItemUI(Clone) item_barrier_jelly_lock;wait 1;look;click btnBarrier;wait 1;look;" +
                 "click btnBattleItemUI(Clone) item_gummy_candy_lock;wait 1;click btnGummy;wait 4;look;click btnExitLollipopShop;wait 1;" +
                 "click btnViewAds;wait 5;look;click btnExitLollipopShop;click btnExitItemShop;wait 1;" +
@@ -100,14 +79,14 @@ namespace Tests
             Assert.DoesNotContain("btnViewAds", looks[4]);
             Assert.Contains("btnGummy <btn_shop_gummy_candy> [button]", looks[5]);
             Assert.DoesNotContain("btnViewAds", looks[5]);
-            Assert.Equal(10, (int)Prefs(dir)["LollipopCount"]);
-            Assert.Equal("1:3|2:0|3:2|", (string)Prefs(dir)["Items"]);
+            Assert.Equal(10, (int)GameRun.Prefs(dir, "LollipopCount"));
+            Assert.Equal("1:3|2:0|3:2|", (string)GameRun.Prefs(dir, "Items"));
         }
 
         [Fact]
         public void PauseJob()
         {
-            string dir = Profile(0);
+            string dir = GameRun.Profile("{}");
             string[] looks = Play(dir, "click btnSetting;wait 1;look;click btnSound;click btnMusic;wait 1;look;" +
                 "click btnResume;wait 1;look;click btnSetting;wait 1;click btnExitBattle;wait 6;look");
 
@@ -118,15 +97,15 @@ namespace Tests
             Assert.DoesNotContain("[playing]", looks[2]);
             Assert.DoesNotContain("btnResume", looks[3]);
             Assert.Contains("[scene FloorScene]", looks[4]);
-            Assert.Equal(0, (int)Prefs(dir)["SettingLocalSound"]);
-            Assert.Equal(0, (int)Prefs(dir)["SettingLocalMusic"]);
+            Assert.Equal(0, (int)GameRun.Prefs(dir, "SettingLocalSound"));
+            Assert.Equal(0, (int)GameRun.Prefs(dir, "SettingLocalMusic"));
         }
 
         /// <summary>The gummy candy is spent on the first touch of the pink ghost; the next one catches the hero, and then the pause menu stays shut.</summary>
         [Fact]
         public void GummyCandySavesTheHeroOnce()
         {
-            string[] looks = Play(Profile(0), "click btnBattleItemUI(Clone) item_gummy_candy;" + Use +
+            string[] looks = Play(GameRun.Profile("{}"), "click btnBattleItemUI(Clone) item_gummy_candy;" + Use +
                 Tap(3, 1) + Tap(2, 1) + "look;" + Tap(1, 2) + "look;" + Tap(1, 3) + "wait 1;click btnSetting;wait 1;look");
 
             Assert.Contains("PinkGhost(Clone) <ghost_pink> " + At(1, 2), looks[1]);
@@ -141,7 +120,7 @@ namespace Tests
         [Fact]
         public void MeringueCookieAddsThreeStepsThisTurnOnly()
         {
-            string[] looks = Play(Profile(0), "click btnBattleItemUI(Clone) item_meringue_cookie;" + Use +
+            string[] looks = Play(GameRun.Profile("{}"), "click btnBattleItemUI(Clone) item_meringue_cookie;" + Use +
                 Tap(3, 0) + Tap(3, 1) + Tap(3, 2) + "look;" + Tap(2, 3) + "look;" + Tap(1, 3) + "look");
 
             Assert.Contains("PinkGhost(Clone) <ghost_pink> " + At(0, 4), looks[1]);
@@ -159,7 +138,7 @@ namespace Tests
         [InlineData(true, 0, 3)]
         public void BlueGhostLeavesAJelliedFruit(bool jelly, int r, int c)
         {
-            string[] looks = Play(Profile(0), (jelly ? "click btnBattleItemUI(Clone) item_barrier_jelly;" + Use + Tap(3, 3) : "") +
+            string[] looks = Play(GameRun.Profile("{}"), (jelly ? "click btnBattleItemUI(Clone) item_barrier_jelly;" + Use + Tap(3, 3) : "") +
                 Tap(4, 1) + Tap(4, 2) + Tap(4, 3) + "look;" + Tap(3, 3) + "look");
 
             Assert.Contains("BlueGhost(Clone) <ghost_blue> " + At(r, c), looks[1]);
@@ -174,9 +153,8 @@ namespace Tests
         [InlineData(610, true)]
         public void LollipopAdComesBackAfterTheDelay(int secondsAgo, bool shown)
         {
-            string last = DateTime.Now.AddSeconds(-secondsAgo).ToString(CultureInfo.InvariantCulture);
-            string[] looks = Play(Profile(0, "1:0|2:2|3:2|", ", \"Timer_LastViewAdsItem\": \"" + last + "\""),
-                "click btnBattleItemUI(Clone) item_barrier_jelly_lock;wait 1;look");
+            string dir = GameRun.Profile("{\"Items\": \"1:0|2:2|3:2|\", \"Timer_LastViewAdsItem\": \"" + GameRun.Ago(secondsAgo) + "\"}");
+            string[] looks = Play(dir, "click btnBattleItemUI(Clone) item_barrier_jelly_lock;wait 1;look");
 
             Assert.Contains("btnBarrier", looks[1]);
             Assert.Equal(shown, looks[1].Contains("btnViewAds <btn_view_ads_lollipop> [button]"));
@@ -190,11 +168,7 @@ namespace Tests
         [Fact]
         public void JellyKeepsGhostsOutOfItsFruitCell()
         {
-            InProcessGame.Run("wait 1");
-            if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "HomeSceneShare")
-                InProcessGame.Run("click btnPlay;wait 6");
-            else
-                GameManager.Instance.sceneManager.LoadScene("FloorScene");
+            InProcessGame.ToFloor();
             GameManager.Instance.dataInfoManager.playerData.heartCount = 5;
             string look = GameRun.After(InProcessGame.Run("wait 3;click FloorDishUI(Clone) 1;wait 1;click btnPlay;wait 7;" +
                 "click btnBattleItemUI(Clone) item_barrier_jelly;wait 1;click btnUse;wait 2;" + BattleItemTests.Tap(4, 2) + "look"), "look");

@@ -1,6 +1,4 @@
 using System;
-using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -14,21 +12,11 @@ namespace Tests
     /// </summary>
     public class BattleTests
     {
-        /// <summary>A returning player whose newest stage is this one, with 5 hearts.</summary>
-        internal static string Profile(int stage)
-        {
-            string dir = GameRun.NewDataDir();
-            File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"FirstLogin\":1,\"idUser\":\"p1\",\"accountType\":0,\"CurrentStage\":" + stage +
-                ",\"heartCount\":5,\"LollipopCount\":0,\"FruitCount\":0,\"lastTimeAddHeart\":\"" + DateTime.Now.ToString(CultureInfo.InvariantCulture) +
-                "\",\"FloorUnlock\":0,\"Items\":\"1:2|2:2|3:2|\",\"BattleHistory\":\"\"}");
-            return dir;
-        }
-
         /// <summary>Plays the stage from its dish until the player's turn, then the commands; the looks (look i is [i]).</summary>
         internal static string[] Play(string dir, int stage, string commands)
         {
             string wait = stage == 5 ? "11" : "7";
-            return GameRun.Run(dir, "wait 6;click FloorDishUI(Clone) " + stage + ";wait 1;click btnPlay;wait " + wait + ";" + commands).Split("> look");
+            return GameRun.Looks(GameRun.Run(dir, "wait 6;click FloorDishUI(Clone) " + stage + ";wait 1;click btnPlay;wait " + wait + ";" + commands));
         }
 
         /// <summary>
@@ -58,17 +46,12 @@ namespace Tests
             return Regex.Matches(look, "\n *" + Regex.Escape(name) + " <[^>]*> @(\\(-?\\d+,-?\\d+\\))").Select(m => m.Groups[1].Value).ToArray();
         }
 
-        private static string Prefs(string dir)
-        {
-            return File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json"));
-        }
-
         [Fact]
         public void Job1_PlaySpendsAHeartAndStartsTheBoardWithItsHudThenReadyGo()
         {
-            string dir = Profile(1);
-            string[] looks = GameRun.Run(dir, "wait 6;click FloorDishUI(Clone) 1;wait 1;click btnPlay;wait 3.5;look;wait 1;look;wait 2.5;look;" +
-                "tap 80 448;wait 2;look").Split("> look");
+            string dir = GameRun.Profile("{\"CurrentStage\": 1}");
+            string[] looks = GameRun.Looks(GameRun.Run(dir, "wait 6;click FloorDishUI(Clone) 1;wait 1;click btnPlay;wait 3.5;look;wait 1;look;wait 2.5;look;" +
+                "tap 80 448;wait 2;look"));
 
             Assert.Contains("[scene GamePlayScene]", looks[1]);
             Assert.Contains("imgReady <ready>", looks[1]);
@@ -82,12 +65,12 @@ namespace Tests
             Assert.DoesNotContain("imgGo", looks[3]);
             Assert.Contains("[playing] BGM_B_02", looks[3]);
             Assert.Equal(new[] { "(80,448)" }, At(looks[4], "Pacman(Clone)"));
-            Assert.Contains("\"heartCount\": 4", Prefs(dir));
+            Assert.Contains("\"heartCount\": 4", GameRun.Prefs(dir));
 
             // Stage 5 is larger than the screen: the camera goes round its corners (the board's
             // background moves), with Ready, and comes back to the hero with Go.
-            looks = GameRun.Run(Profile(5), "wait 6;click FloorDishUI(Clone) 5;wait 1;click btnPlay;wait 4" +
-                string.Concat(Enumerable.Repeat(";wait 0.5;look", 12))).Split("> look");
+            looks = GameRun.Looks(GameRun.Run(GameRun.Profile("{\"CurrentStage\": 5}"), "wait 6;click FloorDishUI(Clone) 5;wait 1;click btnPlay;wait 4" +
+                string.Concat(Enumerable.Repeat(";wait 0.5;look", 12))));
             string[] camera = looks.Skip(1).Select(l => At(l, "Background").Single()).ToArray();
             int corner = Array.IndexOf(camera, "(100,416)");
             Assert.Equal("(540,720)", camera[0]);
@@ -108,7 +91,7 @@ namespace Tests
         [Fact]
         public void Job2_ATapMovesToAnOpenNeighbourOnlyAndHoldingShowsTheMarks()
         {
-            string[] looks = Play(Profile(2), 2, Moves(2, "5,3 3,0 3,1 3,2 4,2 L") + "down 200 388;wait 1;look;up 200 388;wait 1;look;" +
+            string[] looks = Play(GameRun.Profile("{\"CurrentStage\": 2}"), 2, Moves(2, "5,3 3,0 3,1 3,2 4,2 L") + "down 200 388;wait 1;look;up 200 388;wait 1;look;" +
                 Moves(2, "5,1 L 4,1 L 5,0 L"));
 
             Assert.Equal(new[] { "(200,388)" }, At(looks[1], "Pacman(Clone)"));
@@ -129,7 +112,7 @@ namespace Tests
         [Fact]
         public void Job3_EatingAPowerCookieTheGhostACookieAndAFruit()
         {
-            string[] looks = Play(Profile(1), 1, Moves(1, "3,1 2,2 L 1,3 L 1,2 2,1 2,0 L 3,0 L 4,1 4,2 3,3 L"));
+            string[] looks = Play(GameRun.Profile("{\"CurrentStage\": 1}"), 1, Moves(1, "3,1 2,2 L 1,3 L 1,2 2,1 2,0 L 3,0 L 4,1 4,2 3,3 L"));
 
             // Power: the ghost is frightened (no idle face) and stays; its bubble shows the turns left.
             Assert.Empty(At(looks[1], "PowerCookie(Clone)"));
@@ -164,7 +147,7 @@ namespace Tests
         [Fact]
         public void Job4_GhostsChaseMamezouDigsAndNusuttoMameMovesACookie()
         {
-            string[] looks = Play(Profile(5), 5, Moves(5, "@180,180 L @180,300 L @300,420 L @420,540 L @321,660 @441,780 L"));
+            string[] looks = Play(GameRun.Profile("{\"CurrentStage\": 5}"), 5, Moves(5, "@180,180 L @180,300 L @300,420 L @420,540 L @321,660 @441,780 L"));
 
             Assert.Empty(At(looks[1], "B_Choco(Clone)"));
             Assert.Equal(new[] { "(180,360)" }, At(looks[2], "B_Choco(Clone)"));
@@ -182,7 +165,7 @@ namespace Tests
         [Fact]
         public void Job5_WinShowsStageClearThenTheRewardsThenTheNextDish()
         {
-            string dir = Profile(1);
+            string dir = GameRun.Profile("{\"CurrentStage\": 1}");
             string[] looks = Play(dir, 1, Moves(1, WinPath) + "wait 3;look;click btnExit;wait 2;look;click btnNext;wait 3;look");
 
             Assert.Contains("btnExit <btn_next> [button]", looks[1]);
@@ -191,7 +174,7 @@ namespace Tests
             Assert.Contains("[scene FloorScene]", looks[3]);
             Assert.Matches("<dish_current> \\[button\\]\n +lblLevel \"2\"", looks[3]);
             Assert.Matches("lblHeartCount \"5\"(.|\n)*lblCandyCount \"1\"(.|\n)*lblFruitCount \"1\"", looks[3]);
-            string prefs = Prefs(dir);
+            string prefs = GameRun.Prefs(dir);
             Assert.Contains("\"CurrentStage\": 2", prefs);
             Assert.Contains("\"heartCount\": 5", prefs);
             Assert.Contains("\"LollipopCount\": 1", prefs);
@@ -202,7 +185,7 @@ namespace Tests
         [Fact]
         public void Job6_LossShowsItsReasonReplayOpensTheMissionAndExitGoesToTheFloor()
         {
-            string dir = Profile(1);
+            string dir = GameRun.Profile("{\"CurrentStage\": 1}");
             string[] looks = Play(dir, 1, Moves(1, "3,1 2,2 1,3 0,4") + "wait 3;look;click btnReplay;wait 2;look;" +
                 "click btnExit btn_x;wait 1;click btnExit btn_exit;wait 3;look");
 
@@ -212,7 +195,7 @@ namespace Tests
             Assert.Contains("btnPlay <btn_play> [button]", looks[2]);
             Assert.Contains("[scene FloorScene]", looks[3]);
             Assert.Matches("<dish_current> \\[button\\]\n +lblLevel \"1\"", looks[3]);
-            string prefs = Prefs(dir);
+            string prefs = GameRun.Prefs(dir);
             Assert.Contains("\"CurrentStage\": 1", prefs);
             Assert.Contains("\"heartCount\": 4", prefs);
             Assert.Contains("\"BattleHistory\": \"1;|\"", prefs);
@@ -228,7 +211,7 @@ namespace Tests
         [Fact]
         public void CookieAddsAStepAndItsGhostWaitsForTheGoalToBeFree()
         {
-            string[] looks = Play(Profile(3), 3, Moves(3, "4,1 L 3,1 L 2,0 L 1,0 L"));
+            string[] looks = Play(GameRun.Profile("{\"CurrentStage\": 3}"), 3, Moves(3, "4,1 L 3,1 L 2,0 L 1,0 L"));
 
             Assert.Matches("PacmanStep\\(Clone\\) <\\w+>\n +lblText \"1\"", looks[1]);
             Assert.Equal(new[] { "(560,808)" }, At(looks[1], "PinkGhost(Clone)"));
@@ -245,7 +228,7 @@ namespace Tests
         [Fact]
         public void EatenGhostRevivesWhereItWasEatenAfterThreeEnemyTurns()
         {
-            string[] looks = Play(Profile(1), 1, Moves(1, "3,1 2,2 1,3 L 1,2 L 2,1 L"));
+            string[] looks = Play(GameRun.Profile("{\"CurrentStage\": 1}"), 1, Moves(1, "3,1 2,2 1,3 L 1,2 L 2,1 L"));
 
             Assert.Empty(At(looks[1], "PinkGhost(Clone)"));
             Assert.Empty(At(looks[2], "PinkGhost(Clone)"));
@@ -256,7 +239,7 @@ namespace Tests
         [Fact]
         public void SwapPointsCarryTheHeroBothWays()
         {
-            string[] looks = Play(Profile(2), 2, Moves(2, "5,0 L 0,1 1,0 0,0 L"));
+            string[] looks = Play(GameRun.Profile("{\"CurrentStage\": 2}"), 2, Moves(2, "5,0 L 0,1 1,0 0,0 L"));
 
             Assert.Equal(new[] { "(80,868)" }, At(looks[1], "Pacman(Clone)"));
             Assert.Equal(new[] { "(80,268)" }, At(looks[2], "Pacman(Clone)"));
@@ -269,7 +252,7 @@ namespace Tests
         [Fact]
         public void GhostChasesAroundTheWallByTheShortestPath()
         {
-            string[] looks = Play(Profile(2), 2, Moves(2, "5,1 L 5,2 L 5,3 L 4,2 L"));
+            string[] looks = Play(GameRun.Profile("{\"CurrentStage\": 2}"), 2, Moves(2, "5,1 L 5,2 L 5,3 L 4,2 L"));
 
             Assert.Equal(new[] { "(440,748)", "(320,748)", "(200,748)", "(80,628)" }, looks.Skip(1).Select(l => At(l, "PinkGhost(Clone)").Single()));
         }
@@ -292,7 +275,7 @@ namespace Tests
         [InlineData(5, Stage5Ghost, new[] { "Icon <condition_ghost>\n +lblCount \"1\"", "txtGhostCount \"1\"" })]
         public void ConditionsAreMetByEatingTheirKind(int stage, string path, string[] patterns)
         {
-            string[] looks = Play(Profile(stage), stage, Moves(stage, path));
+            string[] looks = Play(GameRun.Profile("{\"CurrentStage\": " + stage + "}"), stage, Moves(stage, path));
 
             for (int i = 0; i < patterns.Length; i++)
                 Assert.Matches(patterns[i], looks[i + 1]);
@@ -313,7 +296,7 @@ namespace Tests
         [InlineData(5, "@180,180 @300,300 @300,420 @300,540", "クリア条件達成ならず！", "txtGhostCount \"0\"(.|\n)*Icon <condition_ghost>\n +lblCount \"1\"")]
         public void LossShowsItsReason(int stage, string path, string reason, string board)
         {
-            string look = Play(Profile(stage), stage, Moves(stage, path + " w3 L"))[1];
+            string look = Play(GameRun.Profile("{\"CurrentStage\": " + stage + "}"), stage, Moves(stage, path + " w3 L"))[1];
 
             Assert.Contains("lblText \"" + reason + "\"", look);
             Assert.Matches(board, look);

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using UnityEngine.Headless;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -36,8 +37,7 @@ namespace Tests
                         s_Started = true;
                         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
                         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-                        Environment.SetEnvironmentVariable("GAME_DATA_DIR", GameRun.NewDataDir());
-                        File.WriteAllText(Path.Combine(Environment.GetEnvironmentVariable("GAME_DATA_DIR"), "PlayerPrefs.json"), "{\"FirstLogin\": 1}");
+                        Environment.SetEnvironmentVariable("GAME_DATA_DIR", GameRun.Profile(null));
                         Host.Start("HomeSceneShare");
                     }
                     foreach (string line in commands.Split(';', '\n'))
@@ -49,6 +49,16 @@ namespace Tests
                 }
                 return output.ToString();
             }
+        }
+
+        /// <summary>Brings the game to the floor map: through the login the first time, else by loading it.</summary>
+        public static void ToFloor()
+        {
+            Run("wait 1");
+            if (SceneManager.GetActiveScene().name == "HomeSceneShare")
+                Run("click btnPlay;wait 6");
+            else
+                GameManager.Instance.sceneManager.LoadScene("FloorScene");
         }
     }
 }

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using DG.Tweening;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -15,14 +14,6 @@ namespace Tests
     {
         private const string ToFloor = "wait 1;click btnPlay;wait 8;";
         private const string Settings = "wait 1;click btnSetting;wait 1;";
-        private const string Swipe = "down 500 568;move 100 568;up 100 568;wait 1;";
-
-        private static string Returning()
-        {
-            string dir = GameRun.NewDataDir();
-            File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"FirstLogin\": 1}");
-            return dir;
-        }
 
         /// <summary>A copy, in a new temp folder, of a folder of the test output (all of it for "").</summary>
         private static string Copy(string path)
@@ -47,11 +38,6 @@ namespace Tests
             return new Dictionary<string, string> { { "GAME_SERVER_URL", new Uri(dir + "/").AbsoluteUri } };
         }
 
-        private static string[] Looks(string output)
-        {
-            return output.Split("> look");
-        }
-
         private static object[] Fields(PlayerData d)
         {
             return new object[] { d.id, d.accountType, d.currentStage, d.heartCount, d.lollipopCount, d.fruitCount, d.lastTimeAddHeart, d.floorUnlock, d.ItemToString(), d.BattleHistoryToString() };
@@ -62,8 +48,8 @@ namespace Tests
         [InlineData(ToFloor)]
         public void Job1_SettingsSwitchSpritesSaveThemAndDriveMusicAndPush(string before)
         {
-            string dir = Returning();
-            string[] looks = Looks(GameRun.Run(dir, before + Settings + "click btnMusic;click btnSound;click btnPusnotification;wait 0.5;look;" +
+            string dir = GameRun.Profile(null);
+            string[] looks = GameRun.Looks(GameRun.Run(dir, before + Settings + "click btnMusic;click btnSound;click btnPusnotification;wait 0.5;look;" +
                 "click btnMusic;click btnPusnotification;wait 0.5;look;click btnPusnotification;click btnExit;wait 1;look"));
 
             Assert.Matches(@"btnMusic <btn_bgm_off> \S+\s+btnSound <btn_sound_off> \S+\s+btnPusnotification <btn_push_off>", looks[1]);
@@ -75,7 +61,7 @@ namespace Tests
             Assert.Contains("[Toast] Unregistered!!!", looks[2]);
             Assert.DoesNotContain("FullSettingUI", looks[3]);
             Assert.False(File.Exists(Path.Combine(dir, "gcm_registration")));
-            Assert.Matches("\"SettingLocalMusic\": 1,\\s+\"SettingLocalSound\": 0,\\s+\"SettingLocalPush\": 0", File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json")));
+            Assert.Matches("\"SettingLocalMusic\": 1,\\s+\"SettingLocalSound\": 0,\\s+\"SettingLocalPush\": 0", GameRun.Prefs(dir));
         }
 
         [Theory]
@@ -83,7 +69,7 @@ namespace Tests
         [InlineData("btnStory", "Story")]
         public void Job2_SlidesOpenFromSettingsTurnPagesAndBackCloses(string button, string page)
         {
-            string[] looks = Looks(GameRun.Run(Returning(), Settings + "click " + button + ";wait 1;look;" + Swipe + "look;click btnBack;wait 1;look"));
+            string[] looks = GameRun.Looks(GameRun.Run(GameRun.Profile(null), Settings + "click " + button + ";wait 1;look;" + GameRun.Swipe + "look;click btnBack;wait 1;look"));
 
             Assert.Contains(page + "1 <", looks[1]);
             Assert.Contains(page + "2 <", looks[2]);
@@ -96,7 +82,7 @@ namespace Tests
         {
             string[] buttons = { "btnContactUs", "btnInfomation", "btnPolicy", "btnTerm", "btnTrade", "btnCompany" };
             string[] pages = { "contact", "information", "policy", "terms", "law", "company" };
-            string[] looks = Looks(GameRun.Run(Returning(), Settings + string.Concat(buttons.Select(b => "click " + b + ";wait 1;look;click btnBack;wait 0.5;")) + "look"));
+            string[] looks = GameRun.Looks(GameRun.Run(GameRun.Profile(null), Settings + string.Concat(buttons.Select(b => "click " + b + ";wait 1;look;click btnBack;wait 0.5;")) + "look"));
 
             for (int i = 0; i < pages.Length; i++)
                 Assert.Matches("^\\[webview\\] file://\\S+/pages/" + pages[i] + "\\.html \"[^\"]+\"$", Regex.Matches(looks[i + 1], @"\[webview\].*").Single().Value);
@@ -107,7 +93,7 @@ namespace Tests
         [Fact]
         public void Job3_PageThatDoesNotAnswerShowsTheErrorWhoseButtonOpensTerms()
         {
-            string[] looks = Looks(GameRun.Run(Returning(), Settings + "click btnContactUs;wait 1;look;click btnRetry;wait 1;look", Server("pages/contact.html", null)));
+            string[] looks = GameRun.Looks(GameRun.Run(GameRun.Profile(null), Settings + "click btnContactUs;wait 1;look;click btnRetry;wait 1;look", Server("pages/contact.html", null)));
 
             Assert.Contains("<error_dialog>", looks[1]);
             Assert.DoesNotContain("[webview]", looks[1]);
@@ -119,7 +105,7 @@ namespace Tests
         [InlineData("{\"new\": false}", "push title=hello;", "btnX")]
         public void Job4_NoticeOpensOnTheFloorMapAndOkOrXClosesIt(string information, string push, string close)
         {
-            string[] looks = Looks(GameRun.Run(Returning(), ToFloor + push + "wait 2;look;click " + close + ";wait 1;look", Server("information.json", information)));
+            string[] looks = GameRun.Looks(GameRun.Run(GameRun.Profile(null), ToFloor + push + "wait 2;look;click " + close + ";wait 1;look", Server("information.json", information)));
 
             Assert.Matches("\\[webview\\] \\S+/pages/push\\.html \"", looks[1]);
             Assert.Contains("btnOK <btn_ok> [button]", looks[1]);
@@ -130,10 +116,10 @@ namespace Tests
         [Fact]
         public void Job6_FacebookSignsInAndLinksTheIdThenResumesAndLogsOut()
         {
-            string dir = Returning();
+            string dir = GameRun.Profile(null);
             var user = new Dictionary<string, string> { { "FACEBOOK_TEST_USER", "fb7,Alice,tok7" } };
             string first = GameRun.Run(dir, "wait 1;click btnFacebook;wait 8;look", user);
-            string prefs = File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json"));
+            string prefs = GameRun.Prefs(dir);
             string second = GameRun.Run(dir, "wait 2;look;click btnLogOut;wait 8;look", user);
 
             Assert.Contains("[scene FloorScene]", first);
@@ -147,7 +133,7 @@ namespace Tests
         [Fact]
         public void Job7_WithCognitoPlayerDataIsSavedAndLoadedThroughTheCloud()
         {
-            string game = Copy(""), dir = Returning();
+            string game = Copy(""), dir = GameRun.Profile(null);
             string scene = Path.Combine(game, "Assets", "Scenes", "HomeSceneShare.json");
             File.WriteAllText(scene, File.ReadAllText(scene).Replace("\"type\": \"GameManager\",", "\"type\": \"GameManager\", \"useCognito\": true,"));
             GameRun.Run(dir, ToFloor, null, game);
@@ -156,13 +142,13 @@ namespace Tests
             string output = GameRun.Run(dir, "wait 8;look", null, game);
 
             Assert.Contains("lblCandyCount \"77\"", output);
-            Assert.DoesNotContain("LollipopCount", File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json")));
+            Assert.DoesNotContain("LollipopCount", GameRun.Prefs(dir));
         }
 
         [Fact]
         public void Job8_EachScreenLogsItsName()
         {
-            string output = GameRun.Run(Returning(), ToFloor + "click btnSetting;wait 1;click btnPolicy;wait 1;click btnBack;click btnTutorial;wait 1;" + Swipe);
+            string output = GameRun.Run(GameRun.Profile(null), ToFloor + "click btnSetting;wait 1;click btnPolicy;wait 1;click btnBack;click btnTutorial;wait 1;" + GameRun.Swipe);
 
             Assert.Equal(new[] { "Splash", "Home2", "Floor1", "PrivatePolicy", "Tutorial1", "Tutorial2" },
                 Regex.Matches(output, @"\[GA\] screen (\S+)").Select(m => m.Groups[1].Value));
@@ -171,8 +157,7 @@ namespace Tests
         [Fact]
         public void SavedSettingsAreShownAndObeyedAtTheNextRun()
         {
-            string dir = GameRun.NewDataDir();
-            File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"FirstLogin\": 1, \"SettingLocalMusic\": 0, \"SettingLocalSound\": 0, \"SettingLocalPush\": 0}");
+            string dir = GameRun.SetPrefs(GameRun.Profile(null), "{\"SettingLocalMusic\": 0, \"SettingLocalSound\": 0, \"SettingLocalPush\": 0}");
             string output = GameRun.Run(dir, ToFloor + "click btnSetting;wait 1;look");
 
             Assert.Matches(@"<btn_bgm_off> \S+\s+btnSound <btn_sound_off> \S+\s+btnPusnotification <btn_push_off>", output);
@@ -183,7 +168,7 @@ namespace Tests
         [Fact]
         public void PushRegistrationIsKeptAcrossRuns()
         {
-            string dir = Returning();
+            string dir = GameRun.Profile(null);
             GameRun.Run(dir, ToFloor);
             string id = File.ReadAllText(Path.Combine(dir, "gcm_registration"));
             string again = GameRun.Run(dir, "wait 8");
@@ -197,10 +182,10 @@ namespace Tests
         [InlineData("down 500 568;move 400 568;wait 0.5;up 400 568;wait 1;", 1)]
         [InlineData("down 100 568;move 500 568;up 500 568;wait 1;", 1)]
         [InlineData("down 500 568;move 470 568;up 470 568;wait 1;", 2)]
-        [InlineData(Swipe + Swipe + Swipe, 3)]
+        [InlineData(GameRun.Swipe + GameRun.Swipe + GameRun.Swipe, 3)]
         public void SlideTurnsOnAQuarterDragOrAFlickWithinTheFirstAndLastPage(string drag, int page)
         {
-            string output = GameRun.Run(Returning(), Settings + "click btnTutorial;wait 1;" + drag + "look");
+            string output = GameRun.Run(GameRun.Profile(null), Settings + "click btnTutorial;wait 1;" + drag + "look");
 
             Assert.Equal("Tutorial" + page, Regex.Matches(output, @"Tutorial\d(?= <)").Single().Value);
         }
@@ -210,29 +195,25 @@ namespace Tests
         [InlineData("not json")]
         public void NoNoticeWhenTheNewFlagCannotBeRead(string information)
         {
-            Assert.DoesNotContain("[webview]", GameRun.Run(Returning(), ToFloor + "wait 2;look", Server("information.json", information)));
+            Assert.DoesNotContain("[webview]", GameRun.Run(GameRun.Profile(null), ToFloor + "wait 2;look", Server("information.json", information)));
         }
 
         [Fact]
         public void CancelledFacebookLoginLeavesTheLoginButtons()
         {
-            string dir = Returning();
+            string dir = GameRun.Profile(null);
             string output = GameRun.Run(dir, "wait 1;click btnFacebook;wait 3;look");
 
             Assert.Contains("***OnLoginResult False", output);
             Assert.Contains("btnFacebook <btn_facebook> [button]", output);
             Assert.DoesNotContain("<loading>", output);
-            Assert.DoesNotContain("idUser", File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json")));
+            Assert.DoesNotContain("idUser", GameRun.Prefs(dir));
         }
 
         [Fact]
         public void CloudSaveSetsSavingUntilItAnswersKeepsEveryFieldAndPlayWaitsForIt()
         {
-            InProcessGame.Run("wait 1");
-            if (SceneManager.GetActiveScene().name == "HomeSceneShare")
-                InProcessGame.Run("click btnPlay;wait 6");
-            else
-                GameManager.Instance.sceneManager.LoadScene("FloorScene");
+            InProcessGame.ToFloor();
             InProcessGame.Run("wait 3");
             GameManager game = GameManager.Instance;
             PlayerData data = game.dataInfoManager.playerData;
@@ -287,7 +268,7 @@ namespace Tests
         [Fact]
         public void Job5_PictureShareHidesThePauseMenuSharesTheScreenshotAndComesBack()
         {
-            string dir = BattleTests.Profile(1);
+            string dir = GameRun.Profile("{\"CurrentStage\": 1}");
             string[] looks = BattleTests.Play(dir, 1, "click btnSetting;wait 1;click btnShare;wait 1;look;wait 9;look");
 
             Assert.DoesNotContain("btnResume", looks[1]);
@@ -302,7 +283,7 @@ namespace Tests
         [Fact]
         public void Job5_LinkShareSendsTheStoreLinkAndTheOverlayHidesAgain()
         {
-            string[] looks = BattleTests.Play(BattleTests.Profile(1), 1, BattleTests.Moves(1, BattleTests.WinPath) +
+            string[] looks = BattleTests.Play(GameRun.Profile("{\"CurrentStage\": 1}"), 1, BattleTests.Moves(1, BattleTests.WinPath) +
                 "wait 3;click btnShare;wait 0.5;look;wait 7;look");
 
             Assert.Contains("Loading <loading>", looks[1]);

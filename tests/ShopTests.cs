@@ -1,7 +1,3 @@
-using System;
-using System.Globalization;
-using System.IO;
-using System.Text.Json.Nodes;
 using Xunit;
 
 namespace Tests
@@ -11,43 +7,14 @@ namespace Tests
     {
         private const string ToFloor = "wait 1;click btnPlay;wait 6;";
 
-        /// <summary>A profile made by a first run, then the given PlayerPrefs values set.</summary>
-        private static string Profile(string values)
-        {
-            string dir = GameRun.NewDataDir();
-            File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"FirstLogin\": 1}");
-            GameRun.Run(dir, ToFloor);
-            return Set(dir, values);
-        }
-
-        private static string Set(string dir, string values)
-        {
-            string path = Path.Combine(dir, "PlayerPrefs.json");
-            JsonObject prefs = JsonNode.Parse(File.ReadAllText(path)).AsObject();
-            foreach (var kv in JsonNode.Parse(values).AsObject())
-                prefs[kv.Key] = kv.Value?.DeepClone();
-            File.WriteAllText(path, prefs.ToJsonString());
-            return dir;
-        }
-
-        private static int Pref(string dir, string key)
-        {
-            return (int)JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json")))[key];
-        }
-
-        private static string AdsViewedAgo(int seconds)
-        {
-            return DateTime.Now.AddSeconds(-seconds).ToString(CultureInfo.InvariantCulture);
-        }
-
         [Fact]
         public void HeartsJob()
         {
-            string dir = Profile("{\"heartCount\": 0, \"LollipopCount\": 20}");
+            string dir = GameRun.Profile("{\"heartCount\": 0, \"LollipopCount\": 20}");
             string output = GameRun.Run(dir, ToFloor + "click FloorDishUI(Clone) 1;wait 1;look;" +
                 "click btnBuyHeart;wait 1;click btnBuyHearts;wait 2;look;click btnExitLollipopShop;wait 1;" +
                 "click btnViewAds;wait 5;look");
-            string[] looks = output.Split("> look");
+            string[] looks = GameRun.Looks(output);
             Assert.Contains("btnViewAds <btn_view_ads> [button]", looks[1]);
             Assert.Contains("btnBuyHeart <btn_buy_heart> [button]", looks[1]);
             Assert.DoesNotContain("btnPlay", looks[1]);
@@ -57,10 +24,10 @@ namespace Tests
             Assert.DoesNotContain("Loading", looks[3]);
 
             // Back to 0 hearts within the ad delay: no ad button; 30 lollipops buy 5 hearts.
-            Set(dir, "{\"heartCount\": 0, \"LollipopCount\": 30}");
+            GameRun.SetPrefs(dir, "{\"heartCount\": 0, \"LollipopCount\": 30}");
             output = GameRun.Run(dir, ToFloor + "click FloorDishUI(Clone) 1;wait 1;look;" +
                 "click btnBuyHeart;wait 1;click btnBuyHearts;wait 1;look");
-            looks = output.Split("> look");
+            looks = GameRun.Looks(output);
             Assert.DoesNotContain("btnViewAds", looks[1]);
             Assert.Contains("btnBuyHeart <btn_buy_heart> [button]", looks[1]);
             Assert.Contains("lblHeartCount \"5\"", looks[2]);
@@ -73,7 +40,7 @@ namespace Tests
         [InlineData(660, true)]
         public void AdButtonComesBackOnceTheDelayHasPassed(int secondsAgo, bool shown)
         {
-            string dir = Profile("{\"heartCount\": 0, \"Timer_LastViewAdsHeart\": \"" + AdsViewedAgo(secondsAgo) + "\"}");
+            string dir = GameRun.Profile("{\"heartCount\": 0, \"Timer_LastViewAdsHeart\": \"" + GameRun.Ago(secondsAgo) + "\"}");
             string look = GameRun.After(GameRun.Run(dir, ToFloor + "click FloorDishUI(Clone) 1;wait 1;look"), "look");
 
             Assert.Equal(shown, look.Contains("btnViewAds <btn_view_ads> [button]"));
@@ -83,7 +50,7 @@ namespace Tests
         [Fact]
         public void LollipopShopJobUnpaid()
         {
-            string dir = Profile("{\"heartCount\": 0, \"LollipopCount\": 0}");
+            string dir = GameRun.Profile("{\"heartCount\": 0, \"LollipopCount\": 0}");
             string look = GameRun.After(GameRun.Run(dir, ToFloor + "click FloorDishUI(Clone) 1;wait 1;" +
                 "click btnBuyHeart;wait 1;click btnBuyHearts;wait 2;click btnBuy50;wait 3;look"), "look");
 
@@ -91,15 +58,15 @@ namespace Tests
             Assert.Contains("lblLollipop \"0\"", look);
             Assert.DoesNotContain("Loading", look);
             Assert.DoesNotContain("lblLollipopBuy", look);
-            Assert.Equal(0, Pref(dir, "LollipopCount"));
+            Assert.Equal(0, (int)GameRun.Prefs(dir, "LollipopCount"));
         }
 
         [Fact]
         public void KeysJob()
         {
-            string dir = Profile("{\"CurrentStage\": 11, \"FruitCount\": 6}");
+            string dir = GameRun.Profile("{\"CurrentStage\": 11, \"FruitCount\": 6}");
             string output = GameRun.Run(dir, ToFloor + "look;click FloorDishUI(Clone) 11;wait 1;look;click btnOkKey;wait 1;look");
-            string[] looks = output.Split("> look");
+            string[] looks = GameRun.Looks(output);
 
             Assert.Contains("Lock2 <floor_lock>", looks[1]);
             Assert.Contains("btnOkKey <btn_ok> [button]", looks[2]);
@@ -107,8 +74,8 @@ namespace Tests
             Assert.DoesNotContain("Lock2", looks[3]);
             Assert.Contains("lblStage \"11\"", looks[3]);
             Assert.Contains("btnPlay <btn_play> [button]", looks[3]);
-            Assert.Equal(1, Pref(dir, "FloorUnlock"));
-            Assert.Equal(0, Pref(dir, "FruitCount"));
+            Assert.Equal(1, (int)GameRun.Prefs(dir, "FloorUnlock"));
+            Assert.Equal(0, (int)GameRun.Prefs(dir, "FruitCount"));
 
             // The unlock is kept: a new run opens stage 11's mission at once.
             string look = GameRun.After(GameRun.Run(dir, ToFloor + "click FloorDishUI(Clone) 11;wait 1;look"), "look");
@@ -121,16 +88,16 @@ namespace Tests
         [InlineData(59, false)]
         public void KeyWithTooLittleFruitCostsSixtyLollipops(int lollipops, bool unlocked)
         {
-            string dir = Profile("{\"CurrentStage\": 11, \"FruitCount\": 5, \"LollipopCount\": " + lollipops + "}");
+            string dir = GameRun.Profile("{\"CurrentStage\": 11, \"FruitCount\": 5, \"LollipopCount\": " + lollipops + "}");
             string output = GameRun.Run(dir, ToFloor + "click FloorDishUI(Clone) 11;wait 1;look;click btnBuyKey;wait 1;look");
-            string[] looks = output.Split("> look");
+            string[] looks = GameRun.Looks(output);
 
             Assert.Contains("lblInfoFruitCount \"1\"", looks[1]);
             Assert.Equal(unlocked, looks[2].Contains("btnOkKey"));
             Assert.Equal(!unlocked, looks[2].Contains("btnBuy50"));
-            Assert.Equal(unlocked ? 1 : 0, Pref(dir, "FloorUnlock"));
-            Assert.Equal(unlocked ? 0 : 59, Pref(dir, "LollipopCount"));
-            Assert.Equal(unlocked ? 0 : 5, Pref(dir, "FruitCount"));
+            Assert.Equal(unlocked ? 1 : 0, (int)GameRun.Prefs(dir, "FloorUnlock"));
+            Assert.Equal(unlocked ? 0 : 59, (int)GameRun.Prefs(dir, "LollipopCount"));
+            Assert.Equal(unlocked ? 0 : 5, (int)GameRun.Prefs(dir, "FruitCount"));
         }
     }
 
@@ -140,11 +107,7 @@ namespace Tests
         [Fact]
         public void PaidPurchaseGrantsTheLollipopsAndShowsTheAmount()
         {
-            InProcessGame.Run("wait 1");
-            if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "HomeSceneShare")
-                InProcessGame.Run("click btnPlay;wait 6");
-            else
-                GameManager.Instance.sceneManager.LoadScene("FloorScene");
+            InProcessGame.ToFloor();
             InProcessGame.Run("wait 3");
             PlayerData data = GameManager.Instance.dataInfoManager.playerData;
             int before = data.lollipopCount;

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -11,28 +10,6 @@ namespace Tests
     /// <summary>The jobs of the start issue, played through the start program.</summary>
     public class StartTests
     {
-        private const string Swipe = "down 500 568;move 100 568;up 100 568;wait 1;";
-
-        /// <summary>A data folder holding a saved profile, as PlayerData.SaveLocal writes it.</summary>
-        private static string Profile(int stage, int hearts, int lollipops, int fruit, int secondsSinceHeart = 0, string history = "")
-        {
-            string dir = GameRun.NewDataDir();
-            string last = DateTime.Now.AddSeconds(-secondsSinceHeart).ToString(CultureInfo.InvariantCulture);
-            File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"),
-                "{\"FirstLogin\":1,\"idUser\":\"p1\",\"accountType\":0,\"CurrentStage\":" + stage + ",\"heartCount\":" + hearts +
-                ",\"LollipopCount\":" + lollipops + ",\"FruitCount\":" + fruit + ",\"lastTimeAddHeart\":\"" + last +
-                "\",\"FloorUnlock\":0,\"Items\":\"1:2|2:2|3:2|\",\"BattleHistory\":\"" + history + "\"}");
-            return dir;
-        }
-
-        /// <summary>A data folder past the first launch, with no account yet: the login buttons show.</summary>
-        private static string PastIntro()
-        {
-            string dir = GameRun.NewDataDir();
-            File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"FirstLogin\": 1}");
-            return dir;
-        }
-
         /// <summary>Each dish shown by a look, by its level: its sprite and its children's lines.</summary>
         private static Dictionary<string, string> Dishes(string look)
         {
@@ -45,7 +22,7 @@ namespace Tests
         {
             string output = GameRun.Run(GameRun.NewDataDir(), "wait 1;click btnTutorial;wait 1;look;click btnSkip;wait 2;look");
 
-            string[] looks = output.Split("> look");
+            string[] looks = GameRun.Looks(output);
             Assert.StartsWith("[GA] screen Home\n", output);
             Assert.Contains("[scene TutorialScene]", looks[1]);
             Assert.Contains("[playing] BGM_B_01", looks[1]);
@@ -61,7 +38,7 @@ namespace Tests
                 "click btnTutorial;wait 1;look;click btnSkip;wait 2;look");
             string again = GameRun.Run(dir, "wait 1;look");
 
-            string[] looks = output.Split("> look");
+            string[] looks = GameRun.Looks(output);
             Assert.Contains("[scene IntroScene]", looks[1]);
             Assert.Contains("Story2 <story_2>", looks[1]);
             Assert.Contains("[scene TutorialScene]", looks[2]);
@@ -73,12 +50,12 @@ namespace Tests
         [Fact]
         public void Job3_DeadServerShowsErrorThatRetriesAndLiveServerShowsLogin()
         {
-            string dir = PastIntro();
+            string dir = GameRun.Profile(null);
             var dead = new Dictionary<string, string> { { "GAME_SERVER_URL", "http://127.0.0.1:9/" } };
             string output = GameRun.Run(dir, "wait 1;look;click btnRetry;wait 0.5;look;wait 3;look", dead);
             string live = GameRun.Run(dir, "wait 1;look");
 
-            string[] looks = output.Split("> look");
+            string[] looks = GameRun.Looks(output);
             Assert.Contains("btnRetry <btn_ok> [button]", looks[1]);
             Assert.DoesNotContain("btnPlay", looks[1]);
             Assert.Contains("Loading <loading>", looks[2]);
@@ -90,13 +67,13 @@ namespace Tests
         [Fact]
         public void Job4_GuestLoginFillsTheBarReachesFloorAndSavesANewProfile()
         {
-            string dir = PastIntro();
+            string dir = GameRun.Profile(null);
             string output = GameRun.Run(dir, "wait 1;click btnPlay;wait 1;look;wait 6;look");
 
             double bar = double.Parse(Regex.Match(output, @"sliderLoading \[slider ([\d.]+)\]").Groups[1].Value, CultureInfo.InvariantCulture);
             Assert.InRange(bar, 0.01, 0.99);
             Assert.Contains("[scene FloorScene]", GameRun.After(output, "look"));
-            string prefs = File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json"));
+            string prefs = GameRun.Prefs(dir);
             Assert.Contains("\"idUser\": \"" + File.ReadAllText(Path.Combine(dir, "device_id")).Trim() + "\"", prefs);
             Assert.Contains("\"heartCount\": 5", prefs);
             Assert.Contains("\"CurrentStage\": 1", prefs);
@@ -106,9 +83,9 @@ namespace Tests
         [Fact]
         public void Job5_ReturningPlayerGoesToFloorWithoutLoginButtons()
         {
-            string output = GameRun.Run(Profile(2, 5, 12, 0), "wait 1;look;wait 6;look");
+            string output = GameRun.Run(GameRun.Profile("{\"CurrentStage\": 2, \"LollipopCount\": 12}"), "wait 1;look;wait 6;look");
 
-            string first = output.Split("> look")[1];
+            string first = GameRun.Looks(output)[1];
             Assert.Contains("[scene HomeSceneShare]", first);
             Assert.DoesNotContain("btnPlay", first);
             string floor = GameRun.After(output, "look");
@@ -120,9 +97,10 @@ namespace Tests
         [Fact]
         public void Job6_FloorMapShowsDishesLocksMarkerAndTopBar()
         {
-            string output = GameRun.Run(Profile(3, 5, 7, 2, 0, "1;3,|"), "wait 7;look;" + Swipe + "look;" + Swipe + "look");
+            string dir = GameRun.Profile("{\"CurrentStage\": 3, \"LollipopCount\": 7, \"FruitCount\": 2, \"BattleHistory\": \"1;3,|\"}");
+            string output = GameRun.Run(dir, "wait 7;look;" + GameRun.Swipe + "look;" + GameRun.Swipe + "look");
 
-            string[] pages = output.Split("> look").Skip(1).ToArray();
+            string[] pages = GameRun.Looks(output).Skip(1).ToArray();
             Dictionary<string, string> dishes = pages.SelectMany(p => Dishes(p)).ToDictionary(d => d.Key, d => d.Value);
             Assert.Equal(Enumerable.Range(1, 30).Select(i => i.ToString()), dishes.Keys.OrderBy(int.Parse));
             Assert.Equal(new[] { 10, 10, 10 }, pages.Select(p => Dishes(p).Count));
@@ -141,7 +119,8 @@ namespace Tests
         [InlineData(4, "5", "Full")]
         public void Job7_HeartTimerAddsHeartsAndCountsDown(int hearts, string shown, string timer)
         {
-            string output = GameRun.Run(Profile(1, hearts, 0, 0, 1800 + 100), "wait 7;look");
+            string dir = GameRun.Profile("{\"heartCount\": " + hearts + ", \"lastTimeAddHeart\": \"" + GameRun.Ago(1800 + 100) + "\"}");
+            string output = GameRun.Run(dir, "wait 7;look");
 
             string floor = GameRun.After(output, "look");
             Assert.Contains("lblHeartCount \"" + shown + "\"", floor);
@@ -151,10 +130,10 @@ namespace Tests
         [Fact]
         public void Job8_MissionInfoOpensForStageOneAndNotForADisabledDish()
         {
-            string output = GameRun.Run(Profile(1, 5, 0, 0), "wait 7;click FloorDishUI(Clone) 1;wait 1;look;" +
+            string output = GameRun.Run(GameRun.Profile("{}"), "wait 7;click FloorDishUI(Clone) 1;wait 1;look;" +
                 "click btnExit;wait 1;look;click FloorDishUI(Clone) 2;wait 1;look");
 
-            string[] looks = output.Split("> look");
+            string[] looks = GameRun.Looks(output);
             Assert.Contains("lblStage \"1\"", looks[1]);
             Assert.Contains("lblInfo \"クッキーを2個食べよう！\"", looks[1]);
             Assert.Matches("lblFruitEated \"0\"\n +lblFruitMax \"/2\"", looks[1]);
