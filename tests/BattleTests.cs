@@ -147,7 +147,7 @@ namespace Tests
         [Fact]
         public void Job4_GhostsChaseMamezouDigsAndNusuttoMameMovesACookie()
         {
-            string[] looks = Play(GameRun.Profile("{\"CurrentStage\": 5}"), 5, Moves(5, "@180,180 L @180,300 L @300,420 L @420,540 L @321,660 @441,780 L"));
+            string[] looks = Play(GameRun.Profile("{\"CurrentStage\": 5}"), 5, Moves(5, "@180,180 L @180,300 w2 L @300,420 L @420,540 L @321,660 @441,780 L"));
 
             Assert.Empty(At(looks[1], "B_Choco(Clone)"));
             Assert.Equal(new[] { "(180,360)" }, At(looks[2], "B_Choco(Clone)"));
