@@ -21,8 +21,6 @@ namespace UnityEngine
             set { m_Name = value; }
         }
 
-        public int GetInstanceID() { return m_InstanceID; }
-
         private static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
 
         /// <summary>A destroyed object equals null, as in Unity.</summary>
@@ -171,8 +169,6 @@ namespace UnityEngine
             }
         }
 
-        public bool CompareTag(string t) { return tag == t; }
-
         public void SetActive(bool value)
         {
             if (m_Destroyed || m_ActiveSelf == value)
@@ -308,14 +304,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-
         /// <summary>Active objects only.</summary>
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
@@ -348,8 +336,6 @@ namespace UnityEngine
             get { return m_GameObject == null ? string.Empty : m_GameObject.name; }
             set { m_GameObject.name = value; }
         }
-
-        public bool CompareTag(string t) { return m_GameObject.tag == t; }
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
 
@@ -409,18 +395,6 @@ namespace UnityEngine
             }
             return Engine.StartCoroutine(this, routine);
         }
-
-        public Coroutine StartCoroutine(string methodName)
-        {
-            MethodInfo m = Engine.FindMethod(GetType(), methodName, null);
-            return m == null ? null : StartCoroutine((IEnumerator)m.Invoke(this, null));
-        }
-
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
-
-        public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.m_Root == routine); }
-
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 
         /// <summary>Calls the named method, private ones too, after time seconds of game time.</summary>
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }

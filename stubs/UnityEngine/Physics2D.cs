@@ -46,12 +46,6 @@ namespace UnityEngine
         internal override Vector2 Extents { get { float r = WorldRadius; return new Vector2(r, r); } }
     }
 
-    public class Rigidbody2D : Component
-    {
-        public bool isKinematic;
-        public float gravityScale = 1f;
-    }
-
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }

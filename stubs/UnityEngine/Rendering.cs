@@ -11,11 +11,8 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
         public int cullingMask = -1;
-        public float depth;
-        public Color backgroundColor = Color.black;
 
         /// <summary>The first enabled, active camera tagged MainCamera.</summary>
         public static Camera main
@@ -69,9 +66,7 @@ namespace UnityEngine
 
     public enum TextureFormat
     {
-        Alpha8 = 1,
-        RGB24 = 3,
-        RGBA32 = 4
+        RGB24 = 3
     }
 
     public class Texture2D : Texture
@@ -92,18 +87,6 @@ namespace UnityEngine
 
         public void Apply()
         {
-        }
-
-        public byte[] EncodeToPNG() { return BlankPng(width, height); }
-
-        public bool LoadImage(byte[] data)
-        {
-            Texture2D t = FromPng(data);
-            if (t == null)
-                return false;
-            width = t.width;
-            height = t.height;
-            return true;
         }
 
         /// <summary>Width and height from the IHDR chunk; the pixels are not needed.</summary>
@@ -202,21 +185,7 @@ namespace UnityEngine
     {
         private readonly Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
 
-        public Color color = Color.white;
-
-        public Texture mainTexture
-        {
-            get { return GetTexture("_MainTex"); }
-            set { SetTexture("_MainTex", value); }
-        }
-
         public void SetTexture(string name, Texture value) { m_Textures[name] = value; }
-
-        public Texture GetTexture(string name)
-        {
-            Texture t;
-            return m_Textures.TryGetValue(name, out t) ? t : null;
-        }
     }
 
     public class Renderer : Component
@@ -226,7 +195,6 @@ namespace UnityEngine
         public bool enabled = true;
         public int sortingOrder;
         public int sortingLayerID;
-        public string sortingLayerName = "Default";
 
         public Material material
         {
@@ -245,8 +213,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
-        public bool flipY;
     }
 
     public class ParticleSystemRenderer : Renderer
@@ -257,24 +223,11 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public float startSize = 1f;
-        public bool playOnAwake = true;
-        private bool m_Playing;
-
-        public bool isPlaying { get { return m_Playing; } }
-
-        public void Play() { m_Playing = true; }
-
-        public void Stop() { m_Playing = false; }
-
-        public void Clear() { }
     }
 
     public class TextMesh : Component
     {
         public string text = string.Empty;
-        public Color color = Color.white;
-        public float characterSize = 1f;
-        public int fontSize;
     }
 
     public class RuntimeAnimatorController : Object
@@ -285,30 +238,10 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         private readonly Dictionary<string, int> m_Ints = new Dictionary<string, int>();
-        private readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
 
         public RuntimeAnimatorController runtimeAnimatorController;
-        public float speed = 1f;
 
         public void SetInteger(string name, int value) { m_Ints[name] = value; }
-
-        public int GetInteger(string name)
-        {
-            int v;
-            return m_Ints.TryGetValue(name, out v) ? v : 0;
-        }
-
-        public void SetBool(string name, bool value) { m_Bools[name] = value; }
-
-        public bool GetBool(string name)
-        {
-            bool v;
-            return m_Bools.TryGetValue(name, out v) && v;
-        }
-
-        public void SetTrigger(string name) { m_Bools[name] = true; }
-
-        public void Play(string stateName) { }
 
         internal override void CopyFrom(Component source, Func<object, object> remap)
         {
@@ -331,8 +264,6 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public float volume = 1f;
-        public bool mute;
-        public bool playOnAwake = true;
 
         /// <summary>A blank clip is over at once unless it loops.</summary>
         public bool isPlaying { get { return m_Playing && loop && clip != null; } }
@@ -341,9 +272,6 @@ namespace UnityEngine
 
         public void Stop() { m_Playing = false; }
 
-        public void Pause() { m_Playing = false; }
-
-        public void PlayOneShot(AudioClip c) { }
     }
 
     public enum RenderMode
@@ -359,14 +287,11 @@ namespace UnityEngine
         public bool overrideSorting;
         public int sortingOrder;
         public RenderMode renderMode;
-        public Camera worldCamera;
-        public float planeDistance = 100f;
     }
 
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true;
         public bool blocksRaycasts = true;
     }
 

@@ -20,8 +20,6 @@ namespace UnityEngine
         public static float deltaTime { get { return Engine.s_DeltaTime; } }
         public static float unscaledTime { get { return (float)Engine.s_UnscaledTime; } }
         public static float unscaledDeltaTime { get { return Engine.s_UnscaledDeltaTime; } }
-        public static float realtimeSinceStartup { get { return (float)Engine.s_UnscaledTime; } }
-        public static int frameCount { get { return Engine.s_FrameCount; } }
 
         public static float timeScale
         {
@@ -34,10 +32,6 @@ namespace UnityEngine
     {
         public static void Log(object message) { Write(message); }
 
-        public static void LogFormat(string format, params object[] args) { Write(string.Format(format, args)); }
-
-        public static void LogWarning(object message) { Write("Warning: " + message); }
-
         public static void LogError(object message) { Write("Error: " + message); }
 
         public static void LogException(Exception e) { Write("Exception: " + e); }
@@ -49,20 +43,10 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform
-    {
-        Android = 11,
-        IPhonePlayer = 8
-    }
-
     public static class Application
     {
         public static int targetFrameRate = -1;
         public static bool runInBackground;
-
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isPlaying { get { return true; } }
 
         /// <summary>The Assets folder beside the program.</summary>
         public static string dataPath { get { return Path.Combine(AppContext.BaseDirectory, "Assets"); } }
@@ -155,24 +139,12 @@ namespace UnityEngine
                 JsonSerializer.Serialize(Values(), new JsonSerializerOptions { WriteIndented = true }));
         }
 
-        public static bool HasKey(string key) { return Values().ContainsKey(key); }
-
-        public static void DeleteKey(string key) { Values().Remove(key); Save(); }
-
-        public static void DeleteAll() { Values().Clear(); Save(); }
-
         public static int GetInt(string key) { return GetInt(key, 0); }
 
         public static int GetInt(string key, int defaultValue)
         {
             JsonElement v;
             return Values().TryGetValue(key, out v) && v.ValueKind == JsonValueKind.Number ? v.GetInt32() : defaultValue;
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            JsonElement v;
-            return Values().TryGetValue(key, out v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue;
         }
 
         public static string GetString(string key) { return GetString(key, string.Empty); }
@@ -184,8 +156,6 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { Set(key, value); }
-
-        public static void SetFloat(string key, float value) { Set(key, value); }
 
         public static void SetString(string key, string value) { Set(key, value ?? string.Empty); }
     }
@@ -254,13 +224,7 @@ namespace UnityEngine
         High
     }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
-    }
-
-    public class AssetBundleCreateRequest : AsyncOperation
+    public class AssetBundleCreateRequest : YieldInstruction
     {
     }
 

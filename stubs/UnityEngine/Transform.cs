@@ -81,8 +81,6 @@ namespace UnityEngine
             return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
         }
 
-        public void Translate(Vector3 delta) { position = position + delta; }
-
         public void Rotate(float x, float y, float z) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(x, y, z); }
 
         /// <summary>Turns about the up axis to face the target.</summary>
@@ -159,12 +157,6 @@ namespace UnityEngine
 
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
-        public int GetSiblingIndex()
-        {
-            List<Transform> s = Siblings();
-            return s == null ? Engine.s_Roots.IndexOf(m_GameObject) : s.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             List<Transform> s = Siblings();
@@ -172,16 +164,6 @@ namespace UnityEngine
                 return;
             s.Remove(this);
             s.Insert(Math.Max(0, Math.Min(index, s.Count)), this);
-        }
-
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.m_Parent)
-            {
-                if (t == p)
-                    return true;
-            }
-            return false;
         }
 
         /// <summary>A direct child by name, or a path of names separated by '/'.</summary>

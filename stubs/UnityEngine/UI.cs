@@ -35,8 +35,6 @@ namespace UnityEngine.Events
                 m_Calls.Add(new PersistentCall { target = (Object)remap(c.target), method = c.method, argument = c.argument });
         }
 
-        public int GetPersistentEventCount() { return m_Calls.Count; }
-
         /// <summary>The inspector-wired calls: a public method with no argument or the one given.</summary>
         protected void InvokePersistent()
         {
@@ -70,8 +68,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call) { m_Listeners += call; }
 
         public void RemoveListener(UnityAction call) { m_Listeners -= call; }
-
-        public void RemoveAllListeners() { m_Listeners = null; }
 
         public void Invoke()
         {
@@ -120,7 +116,6 @@ namespace UnityEngine.UI
     public class Graphic : Behaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
 
         public RectTransform rectTransform { get { return transform as RectTransform; } }
     }
@@ -131,18 +126,7 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type
-        {
-            Simple,
-            Sliced,
-            Tiled,
-            Filled
-        }
-
         public Sprite sprite;
-        public Type type;
-        public float fillAmount = 1f;
-        public bool preserveAspect;
 
         /// <summary>Sizes the rect to the sprite's pixels.</summary>
         public void SetNativeSize()
@@ -178,7 +162,6 @@ namespace UnityEngine.UI
             set { targetGraphic = value; }
         }
 
-        public bool IsInteractable() { return interactable; }
     }
 
     public class Button : Selectable
@@ -208,7 +191,6 @@ namespace UnityEngine.UI
 
         public float minValue;
         public float maxValue = 1f;
-        public bool wholeNumbers;
 
         /// <summary>Clamped to the range.</summary>
         public float value
@@ -216,8 +198,7 @@ namespace UnityEngine.UI
             get { return m_Value; }
             set
             {
-                float v = Mathf.Clamp(value, minValue, maxValue);
-                m_Value = wholeNumbers ? Mathf.Round(v) : v;
+                m_Value = Mathf.Clamp(value, minValue, maxValue);
             }
         }
 
@@ -230,20 +211,10 @@ namespace UnityEngine.UI
 
     public class CanvasScaler : Behaviour
     {
-        public enum ScaleMode
-        {
-            ConstantPixelSize,
-            ScaleWithScreenSize,
-            ConstantPhysicalSize
-        }
-
-        public ScaleMode uiScaleMode;
         public Vector2 referenceResolution = new Vector2(800, 600);
     }
 
     public class GridLayoutGroup : Behaviour
     {
-        public Vector2 cellSize = new Vector2(100, 100);
-        public Vector2 spacing;
     }
 }
