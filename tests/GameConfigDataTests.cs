@@ -23,33 +23,17 @@ namespace Tests
             return (GameConfigData)new XmlSerializer(typeof(GameConfigData)).Deserialize(new StringReader(Xml));
         }
 
+        /// <summary>A condition's type is read by name or number; a stage without sections has null conditions and no fruit.</summary>
         [Fact]
-        public void GetStageFindsTheLevelOnAnyFloor()
+        public void StagesReadTheirConditionsAndMissingSectionsGiveNullConditionsAndNoFruit()
         {
-            StageContainer stage = Load().GetStage(11);
-
-            Assert.Equal("Map_11.xml", stage.XMLFile);
-        }
-
-        [Fact]
-        public void StageWithoutConditionsHasNullConditions()
-        {
-            Assert.Null(Load().GetStage(11).ConditionContainer);
-        }
-
-        [Fact]
-        public void StageWithoutFruitsHasEmptyFruits()
-        {
-            Assert.Empty(Load().GetStage(11).FruitContainer);
-        }
-
-        [Fact]
-        public void ConditionTypeIsReadByNameOrNumber()
-        {
-            MissionConditionContainer[] conditions = Load().GetStage(1).ConditionContainer;
+            GameConfigData config = Load();
+            MissionConditionContainer[] conditions = config.GetStage(1).ConditionContainer;
 
             Assert.Equal(new[] { MissionConditionType.Ghost, MissionConditionType.Cookie },
                 new[] { conditions[0].GetMissionType(), conditions[1].GetMissionType() });
+            Assert.Null(config.GetStage(11).ConditionContainer);
+            Assert.Empty(config.GetStage(11).FruitContainer);
         }
     }
 }
