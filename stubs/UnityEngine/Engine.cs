@@ -16,7 +16,7 @@ namespace UnityEngine
         private static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         private static readonly List<KeyValuePair<double, Object>> s_Destroys = new List<KeyValuePair<double, Object>>();
         private static readonly List<Invocation> s_Invokes = new List<Invocation>();
-        private static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
+        private static readonly Dictionary<(Type, string, Type, bool), MethodInfo> s_Methods = new Dictionary<(Type, string, Type, bool), MethodInfo>();
 
         internal static int s_BuildingAsset;
         internal static int s_DeferAwake;
@@ -137,7 +137,7 @@ namespace UnityEngine
         /// <summary>The most derived instance method of that name whose parameters fit, any visibility.</summary>
         internal static MethodInfo FindMethod(Type type, string name, Type argType, bool exact = false)
         {
-            string key = type.FullName + ":" + name + ":" + (argType == null ? "-" : argType.FullName) + exact;
+            var key = (type, name, argType, exact);
             MethodInfo found;
             if (s_Methods.TryGetValue(key, out found))
                 return found;
