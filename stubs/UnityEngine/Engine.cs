@@ -447,7 +447,8 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>OnDestroy runs on behaviours that had woken; children go with their object.</summary>
+        /// <summary>OnDestroy runs on behaviours that had woken; children go with their object, and every
+        /// component of a destroyed object, its Transform too, then equals null.</summary>
         internal static void DestroyNow(Object obj)
         {
             GameObject go = obj as GameObject;
@@ -461,7 +462,7 @@ namespace UnityEngine
                 }
                 go.m_Transform.Detach();
                 foreach (GameObject g in tree)
-                    g.m_Destroyed = true;
+                    g.m_Destroyed = g.m_Transform.m_Destroyed = true;
                 return;
             }
             Component comp = obj as Component;
