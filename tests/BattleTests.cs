@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -162,6 +163,17 @@ namespace Tests
             Assert.Equal(new[] { "(80,929)" }, At(looks[5], "Cookie(Clone)"));
         }
 
+        /// <summary>Stage 5 with seed 3: the beans walk the board between turns, but a hero who waits is never caught.</summary>
+        [Fact]
+        public void BeansWalkingBetweenTurnsDoNotCatchTheHero()
+        {
+            string look = GameRun.Looks(GameRun.Run(GameRun.Profile("{\"CurrentStage\": 5}"), "wait 6;click FloorDishUI(Clone) 5;wait 1;click btnPlay;wait 71;look",
+                new Dictionary<string, string> { { "GAME_RANDOM_SEED", "3" } }))[1];
+
+            Assert.DoesNotContain("lblText \"ゴーストにつかまった！\"", look);
+            Assert.Contains("Pacman(Clone) <pacman> @(60,60)", look);
+        }
+
         [Fact]
         public void Job5_WinShowsStageClearThenTheRewardsThenTheNextDish()
         {
@@ -202,6 +214,26 @@ namespace Tests
         }
 
         #region Rules
+
+        /// <summary>Stage 2: the orange in the pocket (3,3) is eaten on the way to (4,4), then the swap point leads to the goal's side.</summary>
+        [Fact]
+        public void Stage2IsWonThroughTheOrangesPocket()
+        {
+            string look = Play(GameRun.Profile("{\"CurrentStage\": 2}"), 2, Moves(2, "4,0 5,0 1,0 2,0 3,0 4,0 5,1 4,2 3,3 4,4 5,3 5,2 4,1 5,0 0,1 0,2 0,3 0,4 w3 L"))[1];
+
+            Assert.Contains("btnExit <btn_next> [button]", look);
+        }
+
+        /// <summary>A second battle in one run takes its effects from the pool the first one filled: eating there still counts.</summary>
+        [Fact]
+        public void EatingInASecondBattleOfARun()
+        {
+            string battle = "click FloorDishUI(Clone) 1;wait 1;click btnPlay;wait 7;tap 80 448;wait 2;tap 80 568;wait 2;";
+            string output = GameRun.Run(GameRun.Profile("{\"CurrentStage\": 1}"), "wait 6;" + battle + "click btnSetting;wait 1;click btnExitBattle;wait 5;" + battle + "look");
+
+            Assert.DoesNotContain("Exception", output);
+            Assert.Matches("Icon <condition_cookie>\n +lblCount \"1\"", GameRun.Looks(output)[1]);
+        }
 
         /// <summary>
         /// Stage 3, a cookie next to the start: a turn has one step plus one a cookie, the ghosts move
