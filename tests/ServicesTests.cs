@@ -130,12 +130,19 @@ namespace Tests
             Assert.False(File.Exists(Path.Combine(dir, "facebook_session")));
         }
 
+        /// <summary>A copy of the game whose GameManager has useCognito set in its scene, as the README says.</summary>
+        private static string CognitoGame()
+        {
+            string game = Copy("");
+            string scene = Path.Combine(game, "Assets", "Scenes", "HomeSceneShare.json");
+            File.WriteAllText(scene, File.ReadAllText(scene).Replace("\"type\": \"GameManager\",", "\"type\": \"GameManager\", \"useCognito\": true,"));
+            return game;
+        }
+
         [Fact]
         public void Job7_WithCognitoPlayerDataIsSavedAndLoadedThroughTheCloud()
         {
-            string game = Copy(""), dir = GameRun.Profile(null);
-            string scene = Path.Combine(game, "Assets", "Scenes", "HomeSceneShare.json");
-            File.WriteAllText(scene, File.ReadAllText(scene).Replace("\"type\": \"GameManager\",", "\"type\": \"GameManager\", \"useCognito\": true,"));
+            string game = CognitoGame(), dir = GameRun.Profile(null);
             GameRun.Run(dir, ToFloor, null, game);
             string saved = Directory.GetFiles(Path.Combine(dir, "cloud"), "PlayerData.txt", SearchOption.AllDirectories).Single();
             File.WriteAllText(saved, File.ReadAllText(saved).Replace("lollipopCount=0", "lollipopCount=77"));
@@ -143,6 +150,20 @@ namespace Tests
 
             Assert.Contains("lblCandyCount \"77\"", output);
             Assert.DoesNotContain("LollipopCount", GameRun.Prefs(dir));
+        }
+
+        /// <summary>Device B, logging in with the Facebook user of device A, takes A's cloud identity and its progress.</summary>
+        [Fact]
+        public void WithCognitoASecondDeviceResumesThroughTheSameFacebookLogin()
+        {
+            string game = CognitoGame(), cloud = GameRun.NewDataDir();
+            var user = new Dictionary<string, string> { { "FACEBOOK_TEST_USER", "fb7,Alice,tok7" }, { "CLOUD_SYNC_DIR", cloud } };
+            GameRun.Run(GameRun.Profile(null), "wait 1;click btnFacebook;wait 8", user, game);
+            string saved = Directory.GetFiles(cloud, "PlayerData.txt", SearchOption.AllDirectories).Single();
+            File.WriteAllText(saved, File.ReadAllText(saved).Replace("lollipopCount=0", "lollipopCount=77"));
+            string output = GameRun.Run(GameRun.Profile(null), "wait 1;click btnFacebook;wait 8;look", user, game);
+
+            Assert.Contains("lblCandyCount \"77\"", output);
         }
 
         [Fact]

@@ -1,8 +1,9 @@
 // Stand-in for the cloud identity and sync service (identities with linked logins, and key-value
 // datasets per identity), kept plain: the service's store is a folder on this machine (setting
 // CLOUD_SYNC_DIR, by default MazeGameCloud under the user's local data) with one folder per
-// identity holding its logins and datasets; the identity this device was given is kept in the
-// game's data folder; each call answers a moment later in the frame loop.
+// identity holding its logins and datasets; the identity this device was given, or the one a login
+// it adds was already linked to, is kept in the game's data folder; each call answers a moment
+// later in the frame loop.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -48,15 +49,35 @@ namespace CloudSync
             return id;
         }
 
-        /// <summary>Links a login of a provider (its access token) to this device's identity.</summary>
+        /// <summary>
+        /// Links a login of a provider (its access token) to this device's identity; a login already
+        /// linked to an identity makes that one this device's identity from then on. The link is
+        /// kept at once, as Save keeps its records; done is called when the service answers.
+        /// </summary>
         public void AddLogin(string provider, string token, Action done)
         {
-            GetIdentity(id =>
-            {
+            string id = Identity();
+            string linked = LinkedIdentity(provider, token ?? string.Empty);
+            if (linked != null)
+                File.WriteAllText(IdentityCache, linked);
+            else
                 File.WriteAllText(Path.Combine(ServiceDir, id, "login." + provider), token ?? string.Empty);
+            Engine.Later(Delay, () =>
+            {
                 if (done != null)
                     done();
             });
+        }
+
+        private static string LinkedIdentity(string provider, string token)
+        {
+            foreach (string dir in Directory.GetDirectories(ServiceDir))
+            {
+                string login = Path.Combine(dir, "login." + provider);
+                if (File.Exists(login) && File.ReadAllText(login) == token)
+                    return Path.GetFileName(dir);
+            }
+            return null;
         }
 
         /// <summary>Whether this device's identity has a login of that provider linked.</summary>
