@@ -7,8 +7,8 @@ using UnityEngine;
 /// </summary>
 public static class LoadHelper
 {
-    private static readonly List<ResourceInfo> s_Requests = new List<ResourceInfo>();
-    private static readonly HashSet<ResourceInfo> s_Textures = new HashSet<ResourceInfo>();
+    private static readonly List<ResourceInfo> m_Requests = new List<ResourceInfo>();
+    private static readonly HashSet<ResourceInfo> m_Textures = new HashSet<ResourceInfo>();
 
     /// <summary>
     /// Queues a request of url. asset gets the request's error (null on success) and the answer: a
@@ -21,14 +21,14 @@ public static class LoadHelper
         info.asset = asset;
         info.loadState = eLoadState.LOADSTATE_READY;
         info.levelState = eLoadLevelState.Start;
-        s_Requests.Add(info);
+        m_Requests.Add(info);
         if (texture)
-            s_Textures.Add(info);
+            m_Textures.Add(info);
     }
 
     public static void Update()
     {
-        foreach (ResourceInfo info in s_Requests.ToArray())
+        foreach (ResourceInfo info in m_Requests.ToArray())
         {
             if (info.wwwRequest == null)
             {
@@ -41,8 +41,8 @@ public static class LoadHelper
             if (!info.wwwRequest.isDone)
                 continue;
 
-            s_Requests.Remove(info);
-            bool texture = s_Textures.Remove(info);
+            m_Requests.Remove(info);
+            bool texture = m_Textures.Remove(info);
             string error = info.wwwRequest.error;
             if (string.IsNullOrEmpty(error))
                 info.obj = texture ? (Object)info.wwwRequest.texture : new TextAsset(info.wwwRequest.text);

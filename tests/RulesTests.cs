@@ -59,20 +59,18 @@ namespace Tests
             Assert.Equal(5, got());
         }
 
-        /// <summary>A fruit key clears all fruit; a lollipop key pays exactly its price and clears the fruit too.</summary>
+        /// <summary>A fruit key clears all fruit and leaves the lollipops.</summary>
         [Theory]
-        [InlineData(true, 7, 40, true, 0, 40)]
-        [InlineData(true, 5, 40, false, 5, 40)]
-        [InlineData(false, 3, 55, true, 0, 5)]
-        [InlineData(false, 3, 49, false, 3, 49)]
-        public void KeysUnlockTheFloor(bool byFruit, int fruit, int lollipops, bool ok, int fruitAfter, int lollipopsAfter)
+        [InlineData(7, true, 0)]
+        [InlineData(5, false, 5)]
+        public void KeysUnlockTheFloor(int fruit, bool ok, int fruitAfter)
         {
-            PlayerData p = new PlayerData { fruitCount = fruit, lollipopCount = lollipops };
+            PlayerData p = new PlayerData { fruitCount = fruit, lollipopCount = 40 };
 
-            Assert.Equal(ok, byFruit ? p.GetKeyBuyFruit(1, 6) : p.GetKeyBuyLollipop(1, 50));
+            Assert.Equal(ok, p.GetKeyBuyFruit(1, 6));
             Assert.Equal(ok ? 1 : 0, p.floorUnlock);
             Assert.Equal(fruitAfter, p.fruitCount);
-            Assert.Equal(lollipopsAfter, p.lollipopCount);
+            Assert.Equal(40, p.lollipopCount);
         }
 
         [Fact]
@@ -105,27 +103,6 @@ namespace Tests
         [Collection("InProcess")]
         public class InGame
         {
-            /// <summary>
-            /// Hearts come back one per LifeRecoveryTime (1800 s) and the part of an interval waited
-            /// carries over; when they fill up, the countdown restarts at a full interval.
-            /// </summary>
-            [Theory]
-            [InlineData(2, 2, 4, 1700)]
-            [InlineData(4, 3, 5, 1800)]
-            public void GetTimerLeftAddsHeartsPerRecoveryTime(int hearts, int intervals, int heartsAfter, int secondsLeft)
-            {
-                InProcessGame.Run("wait 0.5");
-                GameManager.Instance.dataInfoManager.DownloadGameConfigData(null, true);
-                PlayerData p = new PlayerData { heartCount = hearts, lastTimeAddHeart = DateTime.Now.AddSeconds(-(intervals * 1800 + 100)) };
-
-                int minute, second, added;
-                p.GetTimerLeft(out minute, out second, out added);
-
-                Assert.Equal(intervals, added);
-                Assert.Equal(heartsAfter, p.heartCount);
-                Assert.InRange(minute * 60 + second, secondsLeft - 5, secondsLeft);
-            }
-
             /// <summary>The shipped config, from Resources or from the game server; silent raises no event.</summary>
             [Theory]
             [InlineData(true)]

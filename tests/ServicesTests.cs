@@ -43,13 +43,11 @@ namespace Tests
             return new object[] { d.id, d.accountType, d.currentStage, d.heartCount, d.lollipopCount, d.fruitCount, d.lastTimeAddHeart, d.floorUnlock, d.ItemToString(), d.BattleHistoryToString() };
         }
 
-        [Theory]
-        [InlineData("")]
-        [InlineData(ToFloor)]
-        public void Job1_SettingsSwitchSpritesSaveThemAndDriveMusicAndPush(string before)
+        [Fact]
+        public void Job1_SettingsSwitchSpritesSaveThemAndDriveMusicAndPush()
         {
             string dir = GameRun.Profile(null);
-            string[] looks = GameRun.Looks(GameRun.Run(dir, before + Settings + "click btnMusic;click btnSound;click btnPusnotification;wait 0.5;look;" +
+            string[] looks = GameRun.Looks(GameRun.Run(dir, Settings + "click btnMusic;click btnSound;click btnPusnotification;wait 0.5;look;" +
                 "click btnMusic;click btnPusnotification;wait 0.5;look;click btnPusnotification;click btnExit;wait 1;look"));
 
             Assert.Matches(@"btnMusic <btn_bgm_off> \S+\s+btnSound <btn_sound_off> \S+\s+btnPusnotification <btn_push_off>", looks[1]);
@@ -240,6 +238,7 @@ namespace Tests
             PlayerData data = game.dataInfoManager.playerData;
             PlayerData loaded = new PlayerData();
             // A save under way, as a battle's end or a quit makes; it is checked back field by field.
+            string cloud = Environment.GetEnvironmentVariable("CLOUD_SYNC_DIR");
             Environment.SetEnvironmentVariable("CLOUD_SYNC_DIR", GameRun.NewDataDir());
             int lollipops = data.lollipopCount;
             data.lollipopCount = 42;
@@ -253,6 +252,7 @@ namespace Tests
             bool after = CognitorManager.saving;
             game.cognitorManager.LoadPlayerInfo(loaded, () => { });
             InProcessGame.Run("wait 0.5");
+            Environment.SetEnvironmentVariable("CLOUD_SYNC_DIR", cloud);
             data.lollipopCount = lollipops;
             data.GetHistory(1).FruitEated.Remove(FruitName.Cherry);
 

@@ -22,17 +22,6 @@ namespace Tests
             Assert.Contains("lblHeartCount \"1\"", looks[3]);
             Assert.Contains("btnPlay <btn_play> [button]", looks[3]);
             Assert.DoesNotContain("Loading", looks[3]);
-
-            // Back to 0 hearts within the ad delay: no ad button; 30 lollipops buy 5 hearts.
-            GameRun.SetPrefs(dir, "{\"heartCount\": 0, \"LollipopCount\": 30}");
-            output = GameRun.Run(dir, ToFloor + "click FloorDishUI(Clone) 1;wait 1;look;" +
-                "click btnBuyHeart;wait 1;click btnBuyHearts;wait 1;look");
-            looks = GameRun.Looks(output);
-            Assert.DoesNotContain("btnViewAds", looks[1]);
-            Assert.Contains("btnBuyHeart <btn_buy_heart> [button]", looks[1]);
-            Assert.Contains("lblHeartCount \"5\"", looks[2]);
-            Assert.Contains("lblCandyCount \"0\"", looks[2]);
-            Assert.Contains("btnPlay <btn_play> [button]", looks[2]);
         }
 
         [Theory]

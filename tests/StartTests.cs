@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -51,7 +52,7 @@ namespace Tests
         public void Job3_DeadServerShowsErrorThatRetriesAndLiveServerShowsLogin()
         {
             string dir = GameRun.Profile(null);
-            var dead = new Dictionary<string, string> { { "GAME_SERVER_URL", "http://127.0.0.1:9/" } };
+            var dead = new Dictionary<string, string> { { "GAME_SERVER_URL", new Uri(Path.Combine(GameRun.NewDataDir(), "missing") + "/").AbsoluteUri } };
             string output = GameRun.Run(dir, "wait 1;look;click btnRetry;wait 0.5;look;wait 3;look", dead);
             string live = GameRun.Run(dir, "wait 1;look");
 

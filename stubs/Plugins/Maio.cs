@@ -1,25 +1,14 @@
-// Stand-in for the maio video-ad SDK's iOS API (Maio), kept plain: Start reports the SDK ready and
-// ads viewable; Show plays an ad for a few seconds of game time, then reports it finished and
-// closed, not skipped.
+// Stand-in for the maio video-ad SDK's iOS API (Maio), kept plain: the game only ever creates the
+// Android ad manager, so this API is compiled against and never runs. Its events are never raised,
+// no ad can be shown, and Show does nothing.
 using System;
-using UnityEngine;
 
 public static class Maio
 {
     public enum FailReason
     {
-        Unknown,
-        NetworkConnection,
-        NetworkServer,
-        Sdk,
-        DownloadCancelled,
-        AdStockOut,
-        VideoPlayback
+        Unknown
     }
-
-    private const float AdSeconds = 3f;
-    private static string s_Zone = string.Empty;
-    private static bool s_Started;
 
     public static event Action OnInitialized;
     public static event Action<string, bool> OnChangedCanShow;
@@ -29,37 +18,13 @@ public static class Maio
     public static event Action<string> OnClosedAd;
     public static event Action<string, FailReason> OnFailed;
 
-    public static string SdkVersion { get { return "1.0-standin"; } }
+    public static string SdkVersion { get { return string.Empty; } }
 
     public static void SetAdTestMode(bool adTestMode) { }
 
-    public static void Start(string mediaId)
-    {
-        s_Started = true;
-        if (OnInitialized != null)
-            OnInitialized();
-        if (OnChangedCanShow != null)
-            OnChangedCanShow(s_Zone, true);
-    }
+    public static void Start(string mediaId) { }
 
-    public static bool CanShow() { return s_Started; }
+    public static bool CanShow() { return false; }
 
-    public static void Show()
-    {
-        if (!s_Started)
-        {
-            if (OnFailed != null)
-                OnFailed(s_Zone, FailReason.Sdk);
-            return;
-        }
-        if (OnStartAd != null)
-            OnStartAd(s_Zone);
-        Engine.Later(AdSeconds, () =>
-        {
-            if (OnFinishedAd != null)
-                OnFinishedAd(s_Zone, (int)AdSeconds, false, string.Empty);
-            if (OnClosedAd != null)
-                OnClosedAd(s_Zone);
-        });
-    }
+    public static void Show() { }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the SimpleJSON library: JSON.Parse over a small real parser, nodes indexed by key or
-// position, and Value giving a node's text (empty for a missing key).
+// Stand-in for the SimpleJSON library: JSON.Parse over a small real parser, nodes indexed by key,
+// and Value giving a node's text (empty for a missing key).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -28,13 +28,6 @@ namespace SimpleJSON
                 return m_Fields != null && m_Fields.TryGetValue(key, out n) ? n : new JSONNode(string.Empty, null, null);
             }
         }
-
-        public JSONNode this[int index]
-        {
-            get { return m_Items != null && index >= 0 && index < m_Items.Count ? m_Items[index] : new JSONNode(string.Empty, null, null); }
-        }
-
-        public int Count { get { return m_Fields != null ? m_Fields.Count : (m_Items != null ? m_Items.Count : 0); } }
 
         public string Value { get { return m_Value ?? string.Empty; } }
 

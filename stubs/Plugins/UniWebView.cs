@@ -95,14 +95,6 @@ public struct UniWebViewEdgeInsets
 /// <summary>A "uniwebview://path?key=value" address sent by a page.</summary>
 public class UniWebViewMessage
 {
-    public UniWebViewMessage(string rawMessage)
-    {
-        this.rawMessage = rawMessage;
-        string rest = rawMessage.Substring(rawMessage.IndexOf("://") + 3);
-        int q = rest.IndexOf('?');
-        path = q < 0 ? rest : rest.Substring(0, q);
-    }
-
     public string rawMessage { get; private set; }
     public string path { get; private set; }
 }

@@ -406,11 +406,6 @@ namespace UnityEngine
             s_Invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_Invokes.Exists(i => i.owner == (object)owner && i.method == method);
-        }
-
         private static void RunInvokes()
         {
             foreach (Invocation i in s_Invokes.ToArray())
@@ -520,11 +515,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get { return Engine.s_SceneName; } }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            return Engine.s_Roots.FindAll(g => !g.m_DontDestroy && !g.m_Destroyed).ToArray();
-        }
     }
 
     public static class SceneManager
@@ -566,8 +556,6 @@ namespace UnityEngine.Headless
         public static void PointerUp(Vector2 screen) { Input.Feed(screen, false); }
 
         public static void Quit() { Engine.SendToAll("OnApplicationQuit", null); }
-
-        public static void Pause(bool paused) { Engine.SendToAll("OnApplicationPause", paused); }
 
         /// <summary>The roots of the scenes, those kept by DontDestroyOnLoad first, in hierarchy order.</summary>
         public static GameObject[] Roots()

@@ -188,7 +188,6 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        public const float Infinity = float.PositiveInfinity;
 
         public static float Abs(float f) { return Math.Abs(f); }
         public static int Abs(int i) { return Math.Abs(i); }
@@ -216,8 +215,6 @@ namespace UnityEngine
             int seed;
             return int.TryParse(Environment.GetEnvironmentVariable("GAME_RANDOM_SEED"), out seed) ? seed : Environment.TickCount;
         }
-
-        public static void InitState(int seed) { s_Random = new System.Random(seed); }
 
         public static float value { get { return (float)s_Random.NextDouble(); } }
 

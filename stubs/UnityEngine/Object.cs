@@ -111,12 +111,6 @@ namespace UnityEngine
             }
             return result.ToArray();
         }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            T[] all = FindObjectsOfType<T>();
-            return all.Length > 0 ? all[0] : null;
-        }
     }
 
     public sealed class GameObject : Object
@@ -259,17 +253,6 @@ namespace UnityEngine
                 CollectInChildren(child.m_GameObject, includeInactive, list);
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                T c = t.m_GameObject.GetComponent<T>();
-                if (c != null)
-                    return c;
-            }
-            return default(T);
-        }
-
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
@@ -347,8 +330,6 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
 
-        public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-
         public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
 
         public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
@@ -402,10 +383,6 @@ namespace UnityEngine
         public void CancelInvoke() { Engine.CancelInvoke(this, null); }
 
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction

@@ -30,10 +30,6 @@ namespace UnityEngine
 
         public float aspect { get { return (float)Screen.width / Screen.height; } }
 
-        public int pixelWidth { get { return Screen.width; } }
-
-        public int pixelHeight { get { return Screen.height; } }
-
         public Vector3 WorldToViewportPoint(Vector3 p)
         {
             Vector3 c = transform.position;
@@ -201,12 +197,6 @@ namespace UnityEngine
             get { return m_Material ?? (m_Material = new Material()); }
             set { m_Material = value; }
         }
-
-        public Material sharedMaterial
-        {
-            get { return material; }
-            set { material = value; }
-        }
     }
 
     public class SpriteRenderer : Renderer
@@ -256,14 +246,13 @@ namespace UnityEngine
         public float length { get { return 0f; } }
     }
 
-    /// <summary>No sound: it keeps its clip, loop flag, volume and whether it plays.</summary>
+    /// <summary>No sound: it keeps its clip, loop flag and whether it plays.</summary>
     public class AudioSource : Behaviour
     {
         private bool m_Playing;
 
         public AudioClip clip;
         public bool loop;
-        public float volume = 1f;
 
         /// <summary>A blank clip is over at once unless it loops.</summary>
         public bool isPlaying { get { return m_Playing && loop && clip != null; } }

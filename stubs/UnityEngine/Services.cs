@@ -327,7 +327,5 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return button == 0 && s_Pressed; }
 
         public static bool GetMouseButtonUp(int button) { return button == 0 && s_Up; }
-
-        public static int touchCount { get { return s_Pressed || s_Up ? 1 : 0; } }
     }
 }

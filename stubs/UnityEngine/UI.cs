@@ -139,7 +139,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public string text = string.Empty;
-        public int fontSize = 14;
     }
 
     public class Selectable : Behaviour
