@@ -57,11 +57,12 @@ namespace CloudSync
         public void AddLogin(string provider, string token, Action done)
         {
             string id = Identity();
-            string linked = LinkedIdentity(provider, token ?? string.Empty);
+            token = token ?? string.Empty;
+            string linked = LinkedIdentity(provider, token);
             if (linked != null)
                 File.WriteAllText(IdentityCache, linked);
             else
-                File.WriteAllText(Path.Combine(ServiceDir, id, "login." + provider), token ?? string.Empty);
+                File.WriteAllText(Path.Combine(ServiceDir, id, "login." + provider), token);
             Engine.Later(Delay, () =>
             {
                 if (done != null)

@@ -10,14 +10,12 @@ namespace SimpleJSON
     public class JSONNode
     {
         private readonly Dictionary<string, JSONNode> m_Fields;
-        private readonly List<JSONNode> m_Items;
         private readonly string m_Value;
 
-        internal JSONNode(string value, Dictionary<string, JSONNode> fields, List<JSONNode> items)
+        internal JSONNode(string value, Dictionary<string, JSONNode> fields)
         {
             m_Value = value;
             m_Fields = fields;
-            m_Items = items;
         }
 
         public JSONNode this[string key]
@@ -25,7 +23,7 @@ namespace SimpleJSON
             get
             {
                 JSONNode n;
-                return m_Fields != null && m_Fields.TryGetValue(key, out n) ? n : new JSONNode(string.Empty, null, null);
+                return m_Fields != null && m_Fields.TryGetValue(key, out n) ? n : new JSONNode(string.Empty, null);
             }
         }
 
@@ -83,31 +81,30 @@ namespace SimpleJSON
                     Skip(s, ref i);
                 }
                 Expect(s, ref i, '}');
-                return new JSONNode(null, fields, null);
+                return new JSONNode(null, fields);
             }
             if (c == '[')
             {
-                List<JSONNode> items = new List<JSONNode>();
                 i++;
                 Skip(s, ref i);
                 while (i < s.Length && s[i] != ']')
                 {
-                    items.Add(ParseValue(s, ref i));
+                    ParseValue(s, ref i);
                     Skip(s, ref i);
                     if (i < s.Length && s[i] == ',')
                         i++;
                     Skip(s, ref i);
                 }
                 Expect(s, ref i, ']');
-                return new JSONNode(null, null, items);
+                return new JSONNode(null, null);
             }
             if (c == '"')
-                return new JSONNode(ParseString(s, ref i), null, null);
+                return new JSONNode(ParseString(s, ref i), null);
             int start = i;
             while (i < s.Length && ",}] \t\r\n".IndexOf(s[i]) < 0)
                 i++;
             string word = s.Substring(start, i - start);
-            return new JSONNode(word == "null" ? null : word, null, null);
+            return new JSONNode(word == "null" ? null : word, null);
         }
 
         private static void Expect(string s, ref int i, char c)
