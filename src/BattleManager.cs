@@ -172,9 +172,9 @@ public class BattleManager : IEventManager
 
         var history = GameManager.Instance.dataInfoManager.playerData.GetHistory(curMission);
         List<FruitName> eatenFruit = GameManager.Instance.playerManager.GetFruitEat();
-        // Scans only when this run ate more kinds than are stored. Example: history {Cherry},
-        // eaten {Cherry, Melon} adds Melon and grants 1 fruit.
-        if (history.FruitEated.Count < eatenFruit.Count)
+        // Scans only when this run ate a kind that is not stored. Example: history {Cherry},
+        // eaten {Melon} adds Melon and grants 1 fruit.
+        if (eatenFruit.Exists(fruit => !history.FruitEated.Contains(fruit)))
         {
             foreach (var fruit in eatenFruit)
             {

@@ -54,6 +54,8 @@ public class EffectManager
     private static IEnumerator Hide(GameObject go)
     {
         yield return new WaitForSeconds(2f);
-        go.SetActive(false);
+        // The effect goes with a parent destroyed in the meantime.
+        if (go != null)
+            go.SetActive(false);
     }
 }

@@ -164,7 +164,7 @@ public class EntityMamezou : EntityGhost
             return;
         if (currentMotionState != MidaNex.FSM.MotionState.IDLE)
             return;
-        if (Time.time - m_LastTimerMove >= UnityEngine.Random.Range(3, 5))
+        if (Time.time - m_LastTimerMove >= m_DelayMove)
         {
             m_LastTimerMove = Time.time;
             if (skipMove)
@@ -173,6 +173,7 @@ public class EntityMamezou : EntityGhost
                 return;
             }
             MoveRandomNextRoad();
+            GenDelayMove();
         }
     }
 

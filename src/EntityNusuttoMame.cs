@@ -134,8 +134,10 @@ public class EntityNusuttoMame : EntityGhost
         Cell cell = GetCurrentData().cell;
         if (m_Action == Action.Steal)
         {
-            // For Steal the ghost is placed straight on the cell and shown, not walked there.
-            // Steal reads lastCell.
+            // For Steal the ghost is placed straight on the cell and shown, not walked there; a
+            // wander still under way ends first, so its end starts no second Steal. Steal reads
+            // lastCell.
+            Idle();
             Transform.position = GameManager.Instance.battleManager.mapManager.GetPosByCell(cell);
             Travel(cell);
             actor.gameObject.SetActive(true);

@@ -3,6 +3,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.IO;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Holds one stage's layout and its five artwork textures, filled by RequestData from the stage's
@@ -318,7 +319,7 @@ public class MapData
 
     /// <summary>
     /// Disposing any instance also disposes and nulls the shared static pools for every instance;
-    /// the next constructor recreates them.
+    /// the next constructor or RequestData recreates them.
     /// </summary>
     public void Dispose()
     {
@@ -411,6 +412,9 @@ public class MapData
 
     public void RequestData(System.Action finished)
     {
+        // Another instance's Dispose may have released the shared pools since this one was made.
+        m_PoolText = m_PoolText ?? new PoolTextManager();
+        m_PoolImage = m_PoolImage ?? new PoolManager<Texture2D>();
         // The XML location comes from the configuration of the stage currently being played.
         string url = GameManager.Instance.dataInfoManager.gameConfigData.GetStage(GameManager.Instance.currentBattlePlay).XMLFile;
         if (!GameManager.Instance.loadXmlLocal) {
@@ -505,14 +509,14 @@ public class MapData
         posSplit = mapContainer.Goal.Split(',');
         goal = new Cell(int.Parse(posSplit[0]), int.Parse(posSplit[1]));
         posSplit = mapContainer.CellOffset.Split(',');
-        // float.Parse follows the current culture's decimal separator. A comma cannot be used as
-        // one because commas split the parts.
-        cellOffset = new Vector2(float.Parse(posSplit[0]), float.Parse(posSplit[1]));
+        // The numbers use a dot as the decimal separator, whatever the device's culture; a comma
+        // cannot be one because commas split the parts.
+        cellOffset = new Vector2(float.Parse(posSplit[0], CultureInfo.InvariantCulture), float.Parse(posSplit[1], CultureInfo.InvariantCulture));
         posSplit = mapContainer.RectView.Split(',');
         // RectView needs at least four comma-separated numbers, used in order as the MyRect
         // constructor arguments.
-        rectView = new MyRect(float.Parse(posSplit[0]), float.Parse(posSplit[1]), 
-            float.Parse(posSplit[2]), float.Parse(posSplit[3]));
+        rectView = new MyRect(float.Parse(posSplit[0], CultureInfo.InvariantCulture), float.Parse(posSplit[1], CultureInfo.InvariantCulture), 
+            float.Parse(posSplit[2], CultureInfo.InvariantCulture), float.Parse(posSplit[3], CultureInfo.InvariantCulture));
 
         fruitPos = new Dictionary<FruitName, Cell>();
         if (mapContainer.Fruits != null) {

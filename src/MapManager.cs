@@ -329,10 +329,11 @@ public class MapManager : MonoBehaviour
     {
         for (int i = 0; i < m_MapData.whiteChoco.Count; i++)
         {
+            Cell cell = m_MapData.whiteChoco[i];
             LoaderHelper.CreateObject("Prefabs/W_Choco", (go) =>
             {
                 go.transform.SetParent(root, false);
-                go.GetComponent<WhiteChoco>().SetPos(m_MapData.whiteChoco[i], GetPosByCell(m_MapData.whiteChoco[i]));
+                go.GetComponent<WhiteChoco>().SetPos(cell, GetPosByCell(cell));
             }
             );
         }
@@ -841,12 +842,15 @@ public class MapManager : MonoBehaviour
             {
                 m_CellOfFruitsCanCalculator.Add(item.Value);
             }
-            foreach (var item in m_MapData.countingFruit)
-            {
-                m_CellOfFruitsCanCalculator.Add(item.cell);
-            }
-            m_CellOfFruitsCanCalculator.AddRange(m_MapData.mouseFruit);
-            m_CellOfFruitsCanCalculator.AddRange(m_MapData.invisibleFruit);
+            if (m_MapData.countingFruit != null)
+                foreach (var item in m_MapData.countingFruit)
+                {
+                    m_CellOfFruitsCanCalculator.Add(item.cell);
+                }
+            if (m_MapData.mouseFruit != null)
+                m_CellOfFruitsCanCalculator.AddRange(m_MapData.mouseFruit);
+            if (m_MapData.invisibleFruit != null)
+                m_CellOfFruitsCanCalculator.AddRange(m_MapData.invisibleFruit);
         }
         return m_CellOfFruitsCanCalculator[index];
     }

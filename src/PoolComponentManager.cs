@@ -37,7 +37,9 @@ public class PoolComponentManager<T> where T : UnityEngine.Component
         {
             foreach (T t in kvp.Value)
             {
-                t.gameObject.SetActive(false);
+                // Destroyed entries are skipped.
+                if (t != null)
+                    t.gameObject.SetActive(false);
             }
         }
     }

@@ -90,6 +90,7 @@ public class SliderFruitManager : UIBase
 				foreach (var item in listObject) {
 						GameObject.Destroy (item);
 				}
+				listObject.Clear ();
 				imageDict.Clear ();
 
 				m_MaxValue = max;

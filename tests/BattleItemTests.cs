@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using Xunit;
 
@@ -164,6 +165,29 @@ namespace Tests
     [Collection("InProcess")]
     public class BattleItemInGameTests
     {
+        /// <summary>A device whose decimal separator is a comma reads the stage file's dotted decimals the same.</summary>
+        [Fact]
+        public void StageBoardOnACommaDecimalDevice()
+        {
+            InProcessGame.ToFloor();
+            GameManager.Instance.dataInfoManager.playerData.heartCount = 5;
+            CultureInfo device = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            device.NumberFormat.NumberDecimalSeparator = ",";
+            device.NumberFormat.NumberGroupSeparator = ".";
+            CultureInfo.CurrentCulture = device;
+            string look;
+            try
+            {
+                look = GameRun.After(InProcessGame.Run("wait 3;click FloorDishUI(Clone) 1;wait 1;click btnPlay;wait 7;look"), "look");
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            }
+
+            Assert.Contains("Pacman(Clone) <pacman> @(80,328)", look);
+        }
+
         /// <summary>A jelly goes only on a fruit's cell, one a cell, and ghosts can't step into it.</summary>
         [Fact]
         public void JellyKeepsGhostsOutOfItsFruitCell()

@@ -148,7 +148,7 @@ namespace Tests
         [Fact]
         public void Job4_GhostsChaseMamezouDigsAndNusuttoMameMovesACookie()
         {
-            string[] looks = Play(GameRun.Profile("{\"CurrentStage\": 5}"), 5, Moves(5, "@180,180 L @180,300 w2 L @300,420 L @420,540 L @321,660 @441,780 L"));
+            string[] looks = Play(GameRun.Profile("{\"CurrentStage\": 5}"), 5, Moves(5, "@180,180 L @180,300 w3 L @300,420 L @420,540 L @321,660 @441,780 L"));
 
             Assert.Empty(At(looks[1], "B_Choco(Clone)"));
             Assert.Equal(new[] { "(180,360)" }, At(looks[2], "B_Choco(Clone)"));
@@ -192,6 +192,17 @@ namespace Tests
             Assert.Contains("\"LollipopCount\": 1", prefs);
             Assert.Contains("\"FruitCount\": 1", prefs);
             Assert.Contains("\"BattleHistory\": \"1;3,|2;|\"", prefs);
+        }
+
+        /// <summary>A replay that eats only the fruit the first clear missed still records it and pays for it.</summary>
+        [Fact]
+        public void ReplayRecordsAFruitKindTheHistoryLacks()
+        {
+            string dir = GameRun.Profile("{\"CurrentStage\": 2, \"BattleHistory\": \"1;7,|\"}");
+            Play(dir, 1, Moves(1, WinPath) + "wait 3");
+
+            Assert.Equal(1, (int)GameRun.Prefs(dir, "FruitCount"));
+            Assert.Equal("1;7,3,|2;|", (string)GameRun.Prefs(dir, "BattleHistory"));
         }
 
         [Fact]
@@ -256,6 +267,17 @@ namespace Tests
             Assert.Equal(new[] { "(320,808)", "(440,808)" }, At(looks[4], "PinkGhost(Clone)").Concat(At(looks[4], "BlueGhost(Clone)")));
         }
 
+        /// <summary>Stage 4: the ghost waits for the mouse to end its run before it moves.</summary>
+        [Fact]
+        public void GhostsMoveOnlyAfterTheMouse()
+        {
+            string look = Play(GameRun.Profile("{\"CurrentStage\": 4}"), 4, "tap 200 448;wait 1;look")[1];
+
+            Assert.Equal(new[] { "(200,448)" }, At(look, "Pacman(Clone)"));
+            Assert.NotEqual(new[] { "(320,568)" }, At(look, "Mouse(Clone)"));
+            Assert.Equal(new[] { "(560,808)" }, At(look, "PinkGhost(Clone)"));
+        }
+
         /// <summary>Stage 1: the ghost eaten at (1,3) stays away three enemy turns, then comes back there.</summary>
         [Fact]
         public void EatenGhostRevivesWhereItWasEatenAfterThreeEnemyTurns()
@@ -302,7 +324,7 @@ namespace Tests
         [InlineData(2, "5,2 5,3 L 4,2 3,3 L", new[] { "<slider_header_on>" })]
         [InlineData(3, "4,1 L 3,1 L 2,2 w0.25 L w2 L", new[] { "Count \"4\"", "Gift\\(Clone\\) <fruit_gift> @\\(200,448\\)(.|\n)*Count \"3\"",
             "Gift_Cherry\\(Clone\\) <gift_open_cherry> @\\(200,448\\)" })]
-        [InlineData(4, "L 3,1 L 3,2 4,3 L", new[] { "^(?!(.|\n)*Banana)(.|\n)*Mouse\\(Clone\\) <fruit_mouse> @\\(320,568\\)",
+        [InlineData(4, "L 3,1 w1 L 3,2 w1 4,3 w1 L", new[] { "^(?!(.|\n)*Banana)(.|\n)*Mouse\\(Clone\\) <fruit_mouse> @\\(320,568\\)",
             "Mouse\\(Clone\\) <fruit_mouse> @\\(320,448\\)\n +Banana\\(Clone\\) <fruit_banana> @\\(440,328\\)" })]
         [InlineData(5, Stage5Ghost, new[] { "Icon <condition_ghost>\n +lblCount \"1\"", "txtGhostCount \"1\"" })]
         public void ConditionsAreMetByEatingTheirKind(int stage, string path, string[] patterns)
@@ -322,7 +344,7 @@ namespace Tests
         /// (stage 5).
         /// </summary>
         [Theory]
-        [InlineData(4, "3,1 2,1 1,1", "ゴーストにつかまった！", "Pacman\\(Clone\\) <pacman> @\\(200,688\\)\n +PinkGhost\\(Clone\\) <ghost_pink> @\\(2\\d\\d,688\\)")]
+        [InlineData(4, "3,1 w1 2,1 w1 1,1", "ゴーストにつかまった！", "Pacman\\(Clone\\) <pacman> @\\(200,688\\)\n +PinkGhost\\(Clone\\) <ghost_pink> @\\(2\\d\\d,688\\)")]
         [InlineData(2, "5,2 5,3 5,4", "進める道がなくなった！", "Pacman\\(Clone\\) <pacman> @\\(560,268\\)")]
         [InlineData(3, "4,1 3,1 2,0 1,0 1,1", "クリア条件達成ならず！", "Count \"0\"(.|\n)*GreenGhost\\(Clone\\) <ghost_green> @\\(80,568\\)")]
         [InlineData(5, "@180,180 @300,300 @300,420 @300,540", "クリア条件達成ならず！", "txtGhostCount \"0\"(.|\n)*Icon <condition_ghost>\n +lblCount \"1\"")]

@@ -37,7 +37,9 @@ namespace Battle.TurnBase
                 m_Owner.enemyManager.DoStrategyForGhosts();
             }
 
-            m_GhostHandleCount = 0;
+            // The dispatch holds one handle of its own until every ghost is sent, so a move that
+            // finishes inside MoveToCell cannot close the turn early.
+            m_GhostHandleCount = 1;
             m_CurGhostHandle = 0;
             ProcessGhostHandler[] ghosts = m_Owner.enemyManager.GetProcess().ToArray();
             foreach (var ghost in ghosts)
@@ -64,16 +66,14 @@ namespace Battle.TurnBase
                 ghost.ghost.OnFinishedMove += OnGhostFinishedMove;
                 ghost.ghost.MoveToCell(ghost.nextCell);
             }
-            // 考虑到幽灵全死的情况, 直接走流程
-            if (m_GhostHandleCount == 0)
-            {
-                // With no ghost to move, finish at once; null skips the unsubscribe.
-                OnGhostFinishedMove(null);
-            }
-            else
+            if (m_GhostHandleCount > 1)
             {
                 SoundManager.PlaySoundLoop(SoundName.Sound_GhostMove);
             }
+            // 考虑到幽灵全死的情况, 直接走流程
+            // Releases the dispatch's handle: with no ghost to move, this finishes at once; null
+            // skips the unsubscribe.
+            OnGhostFinishedMove(null);
         }
 
         private void OnGhostFinishedMove(EntityCharacter character)

@@ -41,15 +41,13 @@ namespace Battle.TurnBase
                 m_MouseFruits.Enqueue(go.GetComponent<ActorMouseFruit>());
             }
             Process();
-            // Switches to Enemy right after the first fruit starts moving, without waiting for the
-            // chain to end.
-            m_PlayingState.ChangeTurnType(TurnType.Enemy);
         }
 
         private void Process()
         {
-            // An empty queue ends the chain, including a level with no mouse fruit.
-            if (m_MouseFruits.Count == 0) { return; }
+            // An empty queue ends the chain and hands the turn to the enemies, including on a level
+            // with no mouse fruit.
+            if (m_MouseFruits.Count == 0) { m_PlayingState.ChangeTurnType(TurnType.Enemy); return; }
             m_CurMouseFruitHandle = m_MouseFruits.Dequeue();
             var nextCell = StrategyHandler.GetRandomNexCellForMouseFruit(m_CurMouseFruitHandle.GetEntity().lastCell, m_CurMouseFruitHandle.GetEntity().previousCell, m_CurMouseFruitHandle.GetEntity());
             m_CurMouseFruitHandle.GetEntity().OnFinishedMove += OnFruitFinisedMove;
