@@ -272,8 +272,12 @@ public class FloorUI : UIBase
 
 		void LoadMissionButtonCompelete (System.Action complete)
 		{
-				// complete fires once, on exactly the 30th loaded button.
-				if (++i == 30) {
+				// complete fires once, on the last of the config's stage buttons.
+				int stageCount = 0;
+				foreach (FloorContainer floor in m_DataInfoManager.gameConfigData.FloorContainer) {
+						stageCount += floor.StageContainer.Length;
+				}
+				if (++i == stageCount) {
 						complete ();
 				}
 		}

@@ -57,9 +57,9 @@ public class MissionInfoUI : UIBase
 		AdsManager.OnChangeCanViewAds += OnChangeCanViewAds;
 		AdsManager.OnViewAdsCompleted += OnViewAdsCompleted;
 		
-		// The ads manager is created only when the player has no hearts at Start; otherwise it
-		// stays null.
-		if(GameManager.Instance.dataInfoManager.playerData.heartCount <= 0)
+		// The ads manager is created only when the player has no hearts, here or, for a panel
+		// started with hearts, by SetStage once they have run out.
+		if(GameManager.Instance.dataInfoManager.playerData.heartCount <= 0 && m_AdsManager == null)
 			m_AdsManager = new AdsManager();
 	}
 
@@ -281,6 +281,9 @@ public class MissionInfoUI : UIBase
 			btnViewAds.gameObject.SetActive(true);
 			btnBuyHeart.gameObject.SetActive(true);
 			lblNotEnought.transform.parent.gameObject.SetActive(true);
+			if(m_AdsManager == null)
+				m_AdsManager = new AdsManager();
+			
 			if(!m_CanViewAds)
 			{
 				OnChangeCanViewAds(false);
@@ -303,9 +306,6 @@ public class MissionInfoUI : UIBase
 	
 	private void ResetMission()
 	{
-		if (m_StageContainer.ConditionContainer == null)
-			return;
-		
 		if (m_MissionItems.Count > 0)
 		{
 			for(int i = 0; i < m_MissionItems.Count; i++)
@@ -315,6 +315,9 @@ public class MissionInfoUI : UIBase
 			
 			m_MissionItems.Clear();
 		}
+		
+		if (m_StageContainer.ConditionContainer == null)
+			return;
 		
 		for (int i = 0; i < m_StageContainer.ConditionContainer.Length; i++)
 		{

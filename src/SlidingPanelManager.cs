@@ -99,8 +99,8 @@ public class SlidingPanelManager : MonoBehaviour
     public void FocusPage(int pageIndex)
     {
         m_PageIndex = pageIndex;
-        // Subtracts from the current offset; starting from 0, page 2 with width 720 gives -1440.
-        m_TargetX = m_Root.offsetMin.x - (m_PageIndex) * m_PanelSize.x;
+        // The page's own offset, whatever page is shown: page 2 with width 720 gives -1440.
+        m_TargetX = -m_PageIndex * m_PanelSize.x;
         // Setting offsetMin and offsetMax to the same x moves the root without changing its width.
         m_Root.offsetMin = new Vector2(m_TargetX, 0);
         m_Root.offsetMax = new Vector2(m_TargetX, 0);

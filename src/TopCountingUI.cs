@@ -40,12 +40,12 @@ public class TopCountingUI : UIBase
     }
 
     /// <summary>
-    /// Runs at most every 0.2 s. Once the hearts are full, this method stops updating the timer and
-    /// count. RefreshUI still sets the count.
+    /// Runs at most every 0.2 s. While the hearts stay full, this method stops updating the timer
+    /// and count. RefreshUI still sets the count.
     /// </summary>
     private void CalculatorHeart()
     {
-        if (isFull == true)
+        if (isFull == true && m_DataInfoManager.playerData.ISFullHeart())
         {
             return;
         }

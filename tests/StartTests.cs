@@ -144,4 +144,50 @@ namespace Tests
             Assert.DoesNotContain("error", output);
         }
     }
+
+    /// <summary>The floor map's screens, in the running game.</summary>
+    [Collection("InProcess")]
+    public class FloorInGameTests
+    {
+        /// <summary>A config of other than thirty stages still ends the floor map's start-up: the page is focused and logged.</summary>
+        [Fact]
+        public void FloorMapStartsForAConfigOfTwentyStages()
+        {
+            InProcessGame.ToFloor();
+            GameConfigData config = GameManager.Instance.dataInfoManager.gameConfigData;
+            FloorContainer[] floors = config.FloorContainer;
+            string output;
+            try
+            {
+                config.FloorContainer = floors.Take(2).ToArray();
+                GameManager.Instance.sceneManager.LoadScene("FloorScene");
+                output = InProcessGame.Run("wait 3");
+            }
+            finally
+            {
+                config.FloorContainer = floors;
+                GameManager.Instance.sceneManager.LoadScene("FloorScene");
+                InProcessGame.Run("wait 3");
+            }
+
+            Assert.Contains("[GA] screen Floor1", output);
+        }
+
+        /// <summary>A mission panel first shown with hearts offers and plays the ad once the hearts have run out.</summary>
+        [Fact]
+        public void MissionPanelShownWithHeartsPlaysTheAdWithout()
+        {
+            InProcessGame.ToFloor();
+            PlayerData data = GameManager.Instance.dataInfoManager.playerData;
+            data.heartCount = 5;
+            InProcessGame.Run("wait 3;click FloorDishUI(Clone) 1;wait 1;click btnExit;wait 1");
+            data.heartCount = 0;
+            string look = GameRun.After(InProcessGame.Run("click FloorDishUI(Clone) 1;wait 1;click btnViewAds;wait 5;look;click btnExit;wait 1"), "look");
+            int hearts = data.heartCount;
+            data.heartCount = 5;
+
+            Assert.Equal(1, hearts);
+            Assert.Contains("btnPlay <btn_play> [button]", look);
+        }
+    }
 }

@@ -83,8 +83,10 @@ namespace UIStyle
         {
             m_Owner.gameObject.SetActive(true);
             base.Show();
-            // SetUpdate(true) runs the fade on unscaled time, so it still plays while
+            // A fade-out still running from Hide is dropped, so its completion cannot hide this
+            // showing. SetUpdate(true) runs the fade on unscaled time, so it still plays while
             // Time.timeScale is 0.
+            m_Canvas.DOKill();
             m_Canvas.DOFade(1.0f, m_DurationShow).SetUpdate(true);
             // Dropping the pending timer makes a repeated Show restart the countdown instead of
             // hiding early.
@@ -104,6 +106,11 @@ namespace UIStyle
 
         public override void Hide()
         {
+            // A hide called before the auto-hide timer drops it, so OnHide is raised once.
+            if (m_TimerID > 0)
+            {
+                TimerHeap.DelTimer(m_TimerID);
+            }
             // OnHide is raised, and the object deactivated, only after the fade completes.
             m_Canvas.DOFade(0.0f, m_DurationHide).SetUpdate(true).OnComplete(() =>
                 {
@@ -136,6 +143,7 @@ namespace UIStyle
         {
             m_Owner.gameObject.SetActive(true);
             base.Show();
+            m_Canvas.DOKill();
             m_Canvas.DOFade(1.0f, m_DurationShow).SetUpdate(true);
             if (m_TimerID > 0)
             {
