@@ -136,13 +136,14 @@ public class InfomationUI : UIBase
 	private UniWebViewEdgeInsets InsetsForScreenOreitation(UniWebView webView, UniWebViewOrientation orientation) {
 		// Vertical insets scale from a 1136-unit reference height, so top 100 on a 2272-pixel
 		// screen gives 200. Horizontal insets scale from the panel width, so 60 in a 640-wide
-		// panel on a 1280-pixel screen gives 120.
+		// panel on a 1280-pixel screen gives 120; the left one is the min marker's distance from
+		// the left edge, the right one the max marker's from the right edge.
 		int standardHeight = 1136;
 		
 		float width1 = m_RectPanel.sizeDelta.x;
 		
 		int left    = (int)(min.anchoredPosition.x / width1 * UniWebViewHelper.screenWidth);
-		int right   = (int)(min.anchoredPosition.x / width1 * UniWebViewHelper.screenWidth);
+		int right   = (int)((width1 - max.anchoredPosition.x) / width1 * UniWebViewHelper.screenWidth);
 		int top     = (int)(topLeft.y / standardHeight * UniWebViewHelper.screenHeight);
 		int bottom  = (int)(bottomRight.y / standardHeight * UniWebViewHelper.screenHeight);
 		

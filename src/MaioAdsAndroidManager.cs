@@ -113,10 +113,11 @@ public class MaioAdsAndroidManager : BaseAds {
     /// <param name="skippedstr">Skippedstr.</param>
     public void OnFinishedAdEventHandler(string skippedstr)
     {
-        // Completion is reported whatever skippedstr contains.
+        // Only an ad that was not skipped is reported as completed; skippedstr is "true" or "false".
         GameManager.Instance.uiManager.HideLoading();
         Debug.Log("[***] OnFinishedAdEventHandler " + skippedstr);
         // 広告視聴完了を通知
-        ViewAdsCompleted();
+        if (!bool.Parse(skippedstr))
+            ViewAdsCompleted();
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -424,7 +425,7 @@ public class PlayerData
 
     /// <summary>
     /// With nothing stored, returns 30 minutes ago, so the first check passes whenever the delay is
-    /// at most 1800 s. Parse and ToString both use the current culture.
+    /// at most 1800 s. Parse and ToString both use the invariant culture, whatever the device's region.
     /// </summary>
     public DateTime GetLastTimeViewAdsHeart()
     {
@@ -433,7 +434,7 @@ public class PlayerData
 
         if (!string.IsNullOrEmpty(last))
         {
-            result = DateTime.Parse(last);
+            result = DateTime.Parse(last, CultureInfo.InvariantCulture);
         }
         else
         {
@@ -449,7 +450,7 @@ public class PlayerData
 
         if (!string.IsNullOrEmpty(last))
         {
-            result = DateTime.Parse(last);
+            result = DateTime.Parse(last, CultureInfo.InvariantCulture);
         }
         else
         {
@@ -461,12 +462,12 @@ public class PlayerData
 
     public void SetLastTimeViewAdsHeart()
     {
-        PlayerPrefs.SetString("Timer_LastViewAdsHeart", DateTime.Now.ToString());
+        PlayerPrefs.SetString("Timer_LastViewAdsHeart", DateTime.Now.ToString(CultureInfo.InvariantCulture));
     }
 
     public void SetLastTimeViewAdsItem()
     {
-        PlayerPrefs.SetString("Timer_LastViewAdsItem", DateTime.Now.ToString());
+        PlayerPrefs.SetString("Timer_LastViewAdsItem", DateTime.Now.ToString(CultureInfo.InvariantCulture));
     }
 
 
@@ -636,14 +637,14 @@ public class PlayerData
         PlayerPrefs.SetInt("heartCount", this.heartCount);
         PlayerPrefs.SetInt("LollipopCount", this.lollipopCount);
         PlayerPrefs.SetInt("FruitCount", this.fruitCount);
-        PlayerPrefs.SetString("lastTimeAddHeart", lastTimeAddHeart.ToString());
+        PlayerPrefs.SetString("lastTimeAddHeart", lastTimeAddHeart.ToString(CultureInfo.InvariantCulture));
         PlayerPrefs.SetInt("FloorUnlock", floorUnlock);
         PlayerPrefs.SetString("Items", ItemToString());
         PlayerPrefs.SetString("BattleHistory", BattleHistoryToString());
     }
 
     /// <summary>
-    /// lastTimeAddHeart is parsed with the current culture, matching ToString in SaveLocal.
+    /// lastTimeAddHeart is parsed with the invariant culture, matching ToString in SaveLocal.
     /// </summary>
     private void LoadLocal()
     {
@@ -654,7 +655,7 @@ public class PlayerData
         this.heartCount = PlayerPrefs.GetInt("heartCount");
         this.lollipopCount = PlayerPrefs.GetInt("LollipopCount");
         this.fruitCount = PlayerPrefs.GetInt("FruitCount");
-        this.lastTimeAddHeart = DateTime.Parse(PlayerPrefs.GetString("lastTimeAddHeart"));
+        this.lastTimeAddHeart = DateTime.Parse(PlayerPrefs.GetString("lastTimeAddHeart"), CultureInfo.InvariantCulture);
         this.floorUnlock = PlayerPrefs.GetInt("FloorUnlock", 0);
 
         this.InitItem(PlayerPrefs.GetString("Items"));

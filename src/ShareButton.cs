@@ -143,6 +143,8 @@ public class ShareButton : MonoBehaviour {
 #if UNITY_ANDROID
             waitTime = 5;
 #endif
+            // Counted from the opening of the share sheet, not from the click.
+            timer = Time.time;
             while (true)
             {
                 if (Time.time - timer > waitTime)

@@ -19,6 +19,9 @@ public class SocialManager
 
     public void Init(AccountType type)
     {
+        // A second Init drops the earlier backend and its handlers.
+        Dispose();
+        m_Social = null;
         m_AccountType = type;
         // Any other account type leaves m_Social null, so no handlers are attached and
         // OnInitResult is not raised.

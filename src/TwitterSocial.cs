@@ -45,8 +45,8 @@ public class TwitterSocial : BaseSocial
 
     public void LoginCallback(bool success, string data)
     {
-        // Stored whether or not the login succeeded.
-        m_Data = data;
+        // Stored only for a successful login; a failure's text is no login data.
+        m_Data = success ? data : null;
         
         if (OnLoginResult != null)
         {
@@ -59,13 +59,13 @@ public class TwitterSocial : BaseSocial
     public void GetInfoCallback()
     {
         InfoDataResult result = new InfoDataResult();
-        result.success = true;
 
-        // The login data is parsed as JSON with "ID" and "Username" keys, and success is reported
-        // as true without checking them.
-        JSONNode N = JSON.Parse(m_Data);
+        // The login data is parsed as JSON with "ID" and "Username" keys; success is reported only
+        // when there is login data with an ID.
+        JSONNode N = JSON.Parse(m_Data ?? "{}");
         result.id = N["ID"].Value;
         result.userName = N["Username"].Value;
+        result.success = !string.IsNullOrEmpty(result.id);
 
         if (OnGetInfoResult != null)
             OnGetInfoResult(result);        

@@ -110,10 +110,14 @@ public class WebViewSettingUI : UIBase
 
     /// <summary>
     /// Removes every handler attached in OpenURL before the component is destroyed. Clearing the
-    /// field makes the next OpenURL set the view up again.
+    /// field makes the next OpenURL set the view up again, and a view already closed by the device
+    /// is skipped.
     /// </summary>
     private void CloseWebview()
     {
+        if (_webView == null)
+            return;
+
         _webView.Hide();
         // remove all callback functions are added in OpenURL
         _webView.OnReceivedMessage -= OnReceivedMessage;

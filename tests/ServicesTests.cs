@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -229,6 +230,34 @@ namespace Tests
             Assert.DoesNotContain("idUser", GameRun.Prefs(dir));
         }
 
+        /// <summary>A profile saved on the device loads the same after its region has changed to day-first dates.</summary>
+        [Fact]
+        public void LocalProfileLoadsAfterTheRegionChanged()
+        {
+            InProcessGame.Run("wait 0.5");
+            PlayerData data = GameManager.Instance.dataInfoManager.playerData;
+            DateTime heartTime = data.lastTimeAddHeart;
+            data.lastTimeAddHeart = new DateTime(2026, 12, 3, 10, 20, 30);
+            data.Save();
+            CultureInfo region = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            region.DateTimeFormat.ShortDatePattern = "dd.MM.yyyy";
+            region.DateTimeFormat.DateSeparator = ".";
+            CultureInfo.CurrentCulture = region;
+            PlayerData loaded = new PlayerData();
+            try
+            {
+                loaded.Load(null);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+                data.lastTimeAddHeart = heartTime;
+                data.Save();
+            }
+
+            Assert.Equal(new DateTime(2026, 12, 3, 10, 20, 30), loaded.lastTimeAddHeart);
+        }
+
         [Fact]
         public void CloudSaveSetsSavingUntilItAnswersKeepsEveryFieldAndPlayWaitsForIt()
         {
@@ -290,14 +319,16 @@ namespace Tests
         public void Job5_PictureShareHidesThePauseMenuSharesTheScreenshotAndComesBack()
         {
             string dir = GameRun.Profile("{\"CurrentStage\": 1}");
-            string[] looks = BattleTests.Play(dir, 1, "click btnSetting;wait 1;click btnShare;wait 1;look;wait 9;look");
+            string[] looks = BattleTests.Play(dir, 1, "click btnSetting;wait 1;click btnShare;wait 1;look;wait 5;look;wait 4;look");
 
             Assert.DoesNotContain("btnResume", looks[1]);
             Assert.Contains("Loading <loading>", looks[1]);
             Assert.Contains("[Java] android.content.Intent.setType(image/*)", looks[1]);
             Assert.Contains("startActivity(android.content.Intent)", looks[1]);
-            Assert.Contains("btnResume <btn_resume> [button]", looks[2]);
-            Assert.DoesNotContain("Loading <loading>", looks[2]);
+            // The share sheet opened at 3.6 s; the share is not ended under the app it went to.
+            Assert.DoesNotContain("btnResume", looks[2]);
+            Assert.Contains("btnResume <btn_resume> [button]", looks[3]);
+            Assert.DoesNotContain("Loading <loading>", looks[3]);
             Assert.False(File.Exists(Path.Combine(dir, "Pacman.png")));
         }
 

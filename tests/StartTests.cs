@@ -173,7 +173,7 @@ namespace Tests
             Assert.Contains("[GA] screen Floor1", output);
         }
 
-        /// <summary>A mission panel first shown with hearts offers and plays the ad once the hearts have run out.</summary>
+        /// <summary>A mission panel first shown with hearts offers and plays the ad once the hearts have run out; a skipped ad gives no heart.</summary>
         [Fact]
         public void MissionPanelShownWithHeartsPlaysTheAdWithout()
         {
@@ -182,10 +182,14 @@ namespace Tests
             data.heartCount = 5;
             InProcessGame.Run("wait 3;click FloorDishUI(Clone) 1;wait 1;click btnExit;wait 1");
             data.heartCount = 0;
-            string look = GameRun.After(InProcessGame.Run("click FloorDishUI(Clone) 1;wait 1;click btnViewAds;wait 5;look;click btnExit;wait 1"), "look");
+            InProcessGame.Run("click FloorDishUI(Clone) 1;wait 1");
+            UnityEngine.GameObject.Find("MaioAdsAndroidManager").SendMessage("OnFinishedAdEventHandler", "true");
+            int heartsAfterSkip = data.heartCount;
+            string look = GameRun.After(InProcessGame.Run("wait 1;click btnViewAds;wait 5;look;click btnExit;wait 1"), "look");
             int hearts = data.heartCount;
             data.heartCount = 5;
 
+            Assert.Equal(0, heartsAfterSkip);
             Assert.Equal(1, hearts);
             Assert.Contains("btnPlay <btn_play> [button]", look);
         }
