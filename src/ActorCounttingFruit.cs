@@ -9,7 +9,7 @@ public class ActorCounttingFruit : ActorFruit
     private TextMesh m_Text;
     private int m_Count;
 
-    private bool m_Anmiation;
+    private bool m_Animation;
     private float m_timer;
     private Sprite m_Sprite;
     private bool m_Red;
@@ -71,7 +71,7 @@ public class ActorCounttingFruit : ActorFruit
 			EventDispatcher.TriggerEvent<GameOverStatus>("OnGameOver", GameOverStatus.Condition);
         }
         else if (m_Count == 3) {
-            m_Anmiation = true;
+            m_Animation = true;
         }
     }
 
@@ -79,7 +79,7 @@ public class ActorCounttingFruit : ActorFruit
     {
         // m_timer starts at 0, so the first flip is immediate. After that the sprite swaps every
         // 0.25 s until the object goes inactive.
-        if (m_Anmiation && Time.time - m_timer > 0.25f)
+        if (m_Animation && Time.time - m_timer > 0.25f)
         {
             m_timer = Time.time;
             m_Red = !m_Red;
