@@ -98,18 +98,18 @@ namespace Battle.TurnBase
             // the state stays Begin.
             if (PanCamera.Instance != null)
             {
-                PanCamera.Instance.EvnentFinishedViewMap += OnFininesdViewMap;
+                PanCamera.Instance.EvnentFinishedViewMap += OnFinishedViewMap;
                 PanCamera.Instance.ViewAllMap();
 
                 GameManager.Instance.uiManager.ShowReadyGo(GamePlayUI.Instance.transform, null);
             }
         }
 
-        public void OnFininesdViewMap()
+        public void OnFinishedViewMap()
         {
             // Unsubscribing first keeps a later ViewAllMap from starting another switch to
             // Playing.
-            PanCamera.Instance.EvnentFinishedViewMap -= OnFininesdViewMap;
+            PanCamera.Instance.EvnentFinishedViewMap -= OnFinishedViewMap;
             GameManager.Instance.StartCoroutine(ChangeToPlayAsync());
 
         }

@@ -50,14 +50,14 @@ namespace Battle.TurnBase
             if (m_MouseFruits.Count == 0) { m_PlayingState.ChangeTurnType(TurnType.Enemy); return; }
             m_CurMouseFruitHandle = m_MouseFruits.Dequeue();
             var nextCell = StrategyHandler.GetRandomNexCellForMouseFruit(m_CurMouseFruitHandle.GetEntity().lastCell, m_CurMouseFruitHandle.GetEntity().previousCell, m_CurMouseFruitHandle.GetEntity());
-            m_CurMouseFruitHandle.GetEntity().OnFinishedMove += OnFruitFinisedMove;
+            m_CurMouseFruitHandle.GetEntity().OnFinishedMove += OnFruitFinishedMove;
             m_CurMouseFruitHandle.GetEntity().MoveToCell(nextCell);
         }
 
-        private void OnFruitFinisedMove(EntityCharacter character)
+        private void OnFruitFinishedMove(EntityCharacter character)
         {
             // Unsubscribing before the next fruit starts means each finish is handled once.
-            m_CurMouseFruitHandle.GetEntity().OnFinishedMove -= OnFruitFinisedMove;
+            m_CurMouseFruitHandle.GetEntity().OnFinishedMove -= OnFruitFinishedMove;
             Process();
         }
     }
