@@ -37,8 +37,8 @@ namespace Battle.TurnBase
             // 移动干瘪豆
             if (m_EnemyManager.nusuttoMame != null)
             {
-                var nusutoMameConditionData = m_Owner.enemyManager.nusuttoMame.GetCurrentData();
-                if (nusutoMameConditionData != null && nusutoMameConditionData.turn == GameManager.Instance.battleManager.turnCount + 1)
+                var nusuttoMameConditionData = m_Owner.enemyManager.nusuttoMame.GetCurrentData();
+                if (nusuttoMameConditionData != null && nusuttoMameConditionData.turn == GameManager.Instance.battleManager.turnCount + 1)
                 {
                     m_EnemyManager.nusuttoMame.Process(NusuttoMameFinished);
                     // Return so EnemyTurn is entered only from the Process callback.
