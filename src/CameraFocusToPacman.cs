@@ -41,16 +41,16 @@ public class CameraFocusToPacman : CameraBaseState
 
     private bool UpdatePos()
     {
-        float d1 = Vector3.Distance(m_Camera.myTransform.position, m_target);
+        float distanceToTarget = Vector3.Distance(m_Camera.myTransform.position, m_target);
         // The go panel fires once the camera is within 2 units, before the move ends. The flag
         // limits it to one trigger per Enter.
-        if (d1 <= 2)
+        if (distanceToTarget <= 2)
         {
             ShowGoPanel();
         }
         // Same 10 units per second as the map tour. Once within 0.01, FinishedViewMap is called on
         // every Update.
-        if (d1 > 0.01)
+        if (distanceToTarget > 0.01)
         {
             float distance = Vector3.Distance(m_BeginPos, m_target);
             float time = (Time.time - m_Timer) * 10f;
