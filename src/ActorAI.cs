@@ -31,7 +31,7 @@ public class ActorAI<T> : MonoBehaviour where T: EntityAI
 
     virtual public EntityAI GetEntity()
     {
-        return this.m_theEntity as EntityAI;
+        return this.m_theEntity;
     }
 
     /// <summary>

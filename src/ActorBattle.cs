@@ -31,7 +31,7 @@ public class ActorBattle<T> : MonoBehaviour where T: BaseBattleSystem
     
     virtual public BaseBattleSystem GetEntity()
     {
-        return this.m_theEntity as BaseBattleSystem;
+        return this.m_theEntity;
     }
     
     /// <summary>
