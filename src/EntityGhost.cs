@@ -35,9 +35,9 @@ public class EntityGhost: EntityCharacter
         // without a null check, so callers must pass one.
         LoaderHelper.CreateObject(path, (go) =>
         {
-            ActorGhost scp = go.AddComponent<ActorGhost>();
-            scp.SetEntity(this);
-            actor = scp;
+            ActorGhost actorGhost = go.AddComponent<ActorGhost>();
+            actorGhost.SetEntity(this);
+            actor = actorGhost;
             GameObject = go;
             Transform = go.transform;
             go.tag = "Ghost";

@@ -55,9 +55,9 @@ public class EntityNusuttoMame : EntityGhost
         string path = "Prefabs/NusuttoMame";
         LoaderHelper.CreateObject(path, go =>
         {
-            ActorGhost actorMamezou = go.AddComponent<ActorNusuttoMame>();
-            actorMamezou.SetEntity(this);
-            actor = actorMamezou;
+            ActorGhost actorNusuttoMame = go.AddComponent<ActorNusuttoMame>();
+            actorNusuttoMame.SetEntity(this);
+            actor = actorNusuttoMame;
             GameObject = go;
             Transform = go.transform;
             go.tag = "Ghost";
