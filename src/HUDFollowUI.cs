@@ -33,7 +33,6 @@ public class HUDFollowUI : UIBase
     protected Vector3 GetRectPosOfCharacter()
     {
         // Requires Init to have run and SetFollow to have been given a character.
-        Vector3 pos = Utility.WorldPosToPosOfRect(Camera.main, m_ParentRect, m_Character.Position);
-        return pos;
+        return Utility.WorldPosToPosOfRect(Camera.main, m_ParentRect, m_Character.Position);
     }
 }

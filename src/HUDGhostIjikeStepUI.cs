@@ -34,7 +34,6 @@ public class HUDGhostIjikeStepUI : HUDStepUI
         base.OnChangeStep();
         // Shows the pacman's powerCookieTurnLeft, so every ghost bubble shows the same number. It
         // refreshes when the player's turn ends.
-        int stepText = GameManager.Instance.playerManager.pacman.powerCookieTurnLeft;
-        lblText.text = stepText.ToString();
+        lblText.text = GameManager.Instance.playerManager.pacman.powerCookieTurnLeft.ToString();
     }
 }

@@ -70,7 +70,6 @@ public class HUDStepUI : HUDFollowUI
 
     private void ChangeStepTurn()
     {
-        Cell curCell = m_Character.previousCell;
         Cell lastCell = m_Character.lastCell;
 
         bool isTop = true;
