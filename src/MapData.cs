@@ -435,8 +435,7 @@ public class MapData
             // Only the file name is kept. The URL's folders and extension are dropped, so the
             // asset must sit directly under a "Pacman" Resources folder with that name.
             string name = "Pacman/" + Utility.GetFileNameWithoutExtension(url);
-            Object obj = Resources.Load(name);
-            TextAsset text = obj as TextAsset;
+            TextAsset text = Resources.Load(name) as TextAsset;
             LoadFileComplete(text.text, finished);
         }
     }
@@ -633,24 +632,19 @@ public class MapData
             // Local images follow the same naming rule as the local XML. A missing or non-texture
             // asset leaves the field null.
             string name = "Pacman/" + Utility.GetFileNameWithoutExtension(backgroundUrl);
-            Object obj = Resources.Load(name);
-            backgroundImg = obj as Texture2D;
+            backgroundImg = Resources.Load(name) as Texture2D;
 
             name = "Pacman/" + Utility.GetFileNameWithoutExtension(lineImageUrl);
-            obj = Resources.Load(name);
-            lineImg = obj as Texture2D;
+            lineImg = Resources.Load(name) as Texture2D;
 
             name = "Pacman/" + Utility.GetFileNameWithoutExtension(tittleImageUrl);
-            obj = Resources.Load(name);
-            tittleImg = obj as Texture2D;
+            tittleImg = Resources.Load(name) as Texture2D;
 
             name = "Pacman/" + Utility.GetFileNameWithoutExtension(headerImageUrl);
-            obj = Resources.Load(name);
-            headerImg = obj as Texture2D;
+            headerImg = Resources.Load(name) as Texture2D;
 
             name = "Pacman/" + Utility.GetFileNameWithoutExtension(footerImageUrl);
-            obj = Resources.Load(name);
-            footerImg = obj as Texture2D;
+            footerImg = Resources.Load(name) as Texture2D;
 
             // All five local loads are synchronous, so the callback runs once, right here.
             if (finished != null) {
