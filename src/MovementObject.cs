@@ -30,7 +30,7 @@ public class MovementObject : MonoBehaviour {
             return;
         }
 
-        rect = this.GetComponent<RectTransform>() as RectTransform;
+        rect = this.GetComponent<RectTransform>();
         startPos = rect.anchoredPosition;
 
         // Kills any running tween on rect so legs never overlap.

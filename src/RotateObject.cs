@@ -17,7 +17,7 @@ public class RotateObject : MonoBehaviour {
             this.gameObject.SetActive(false);
         }
 
-        rect = this.GetComponent<RectTransform>() as RectTransform;
+        rect = this.GetComponent<RectTransform>();
     }
 
     void Update()
