@@ -245,8 +245,8 @@ namespace MidaNex.FSM
                 {
                     return;
                 }
-                EntityMamezou nusu = (EntityMamezou)m_Owner;
-                if (nusu.processing)
+                EntityMamezou mamezou = (EntityMamezou)m_Owner;
+                if (mamezou.processing)
                 {
                     m_LastTimePlayAnim = Time.time;
                     return;
@@ -453,11 +453,9 @@ namespace MidaNex.FSM
         /// </summary>
         float GetAngleLookAt(Vector3 current, Vector3 target)
         {
-            Vector3 playerPos = target - current;
-            float radian = Mathf.Atan2(playerPos.y, playerPos.x);
-            float angle = Mathf.Rad2Deg * radian;
-
-            return angle;
+            Vector3 direction = target - current;
+            float radian = Mathf.Atan2(direction.y, direction.x);
+            return Mathf.Rad2Deg * radian;
         }
     }
 }
