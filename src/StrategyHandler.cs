@@ -73,8 +73,7 @@ public class StrategyHandler
                     break;
             }
 
-            ProcessGhostHandler ff = new ProcessGhostHandler(ghost, nextCell);
-            m_ghostHandlerList.Enqueue(ff);
+            m_ghostHandlerList.Enqueue(new ProcessGhostHandler(ghost, nextCell));
         }
 
         // The same queue object is passed every pass and is cleared at the start of the next
@@ -91,7 +90,7 @@ public class StrategyHandler
         var fruitList = m_MapManager.GetFruits().Values.ToList();
 
         bool found = false;
-        var fruitsNoArrierJellyItems = m_MapManager.GetFruitsNoBarrierJellyItem();
+        var fruitsNoBarrierJellyItems = m_MapManager.GetFruitsNoBarrierJellyItem();
         
         if (ghost.indexChaseFruit == -1)
             ghost.indexChaseFruit = 0;
@@ -110,7 +109,7 @@ public class StrategyHandler
         var goalCell = fruitList[ghost.indexChaseFruit];
 
         // When every fruit holds barrier jelly, found stays false and the ghost wanders.
-        if (fruitsNoArrierJellyItems.Count > 0)
+        if (fruitsNoBarrierJellyItems.Count > 0)
         {
             // On a reached or blocked target, the search moves forward from the next index only;
             // earlier fruits are not revisited.
@@ -199,9 +198,9 @@ public class StrategyHandler
     /// 随机生成移动
     /// </summary>
     /// <param name="curCell"></param>
-    /// <param name="characer"></param>
+    /// <param name="character"></param>
     /// <returns></returns>
-    public  Cell GetRandomNexCell(Cell curCell, EntityCharacter characer)
+    public  Cell GetRandomNexCell(Cell curCell, EntityCharacter character)
     {
         // Considers all eight neighbours, diagonals included, inside the map. Returns curCell when
         // none qualifies, so the ghost stays put.
@@ -222,7 +221,7 @@ public class StrategyHandler
                 {
                     cell = new Cell(r, c);
 
-                    if (IsGhostCanMove(characer, curCell, cell))
+                    if (IsGhostCanMove(character, curCell, cell))
                     {
                         next.Add(cell);
                     }                    
@@ -242,7 +241,7 @@ public class StrategyHandler
     /// Mouse-fruit variant. It checks no claims, avoids the player's cell, and never steps straight
     /// back to previousCell.
     /// </summary>
-    public static Cell GetRandomNexCellForMouseFruit(Cell curCell,Cell previousCell, EntityCharacter characer)
+    public static Cell GetRandomNexCellForMouseFruit(Cell curCell,Cell previousCell, EntityCharacter character)
     {
         Cell cell = new Cell(curCell.r, curCell.c);
         List<Cell> next = new List<Cell>();
@@ -261,7 +260,7 @@ public class StrategyHandler
                 {
                     cell = new Cell(r, c);
 
-                    if (!GameManager.Instance.battleManager.mapManager.IsCellContantPacman(cell) && GameManager.Instance.battleManager.mapManager.IsCellCanMove(characer.lastCell, cell) && !cell.IsSame(previousCell))
+                    if (!GameManager.Instance.battleManager.mapManager.IsCellContantPacman(cell) && GameManager.Instance.battleManager.mapManager.IsCellCanMove(character.lastCell, cell) && !cell.IsSame(previousCell))
                     {
 
                         next.Add(cell);
