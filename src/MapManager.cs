@@ -385,8 +385,7 @@ public class MapManager : MonoBehaviour
 
     private void CreateWrappingFruit(MapData.WrappingFruit wrappingFruit)
     {
-        string fruitPath = string.Empty;
-        fruitPath = "Prefabs/Fruits/Gift";
+        string fruitPath = "Prefabs/Fruits/Gift";
         LoaderHelper.CreateObject(fruitPath, (go) =>
         {
             go.transform.SetParent(root, false);
@@ -404,8 +403,7 @@ public class MapManager : MonoBehaviour
 
     private void CreateCounttingFruit(Cell pos, int count)
     {
-        string fruitPath = string.Empty;
-        fruitPath = "Prefabs/Fruits/Melon";
+        string fruitPath = "Prefabs/Fruits/Melon";
         LoaderHelper.CreateObject(fruitPath, (go) =>
         {
             go.transform.SetParent(root, false);
@@ -422,8 +420,7 @@ public class MapManager : MonoBehaviour
 
     private void CreateMouseFruit(Cell pos)
     {
-        string fruitPath = string.Empty;
-        fruitPath = "Prefabs/Fruits/Mouse";
+        string fruitPath = "Prefabs/Fruits/Mouse";
         LoaderHelper.CreateObject(fruitPath, (go) =>
         {
             go.transform.SetParent(root, false);
@@ -447,8 +444,7 @@ public class MapManager : MonoBehaviour
 
     private void CreateInvisibleFruit(Cell pos)
     {
-        string fruitPath = string.Empty;
-        fruitPath = "Prefabs/Fruits/Banana";
+        string fruitPath = "Prefabs/Fruits/Banana";
         LoaderHelper.CreateObject(fruitPath, (go) =>
         {
             go.transform.SetParent(root, false);
@@ -650,10 +646,10 @@ public class MapManager : MonoBehaviour
             foreach (var item in m_MapData.countingFruit)
             {
 
-                GameObject goFruit1;
-                fruitObjects.TryGetValue(item.cell, out goFruit1);
+                GameObject goFruit;
+                fruitObjects.TryGetValue(item.cell, out goFruit);
 
-                if (goFruit1 != null && !goFruit1.activeInHierarchy)
+                if (goFruit != null && !goFruit.activeInHierarchy)
                     continue;
                 lstFruits[FruitName.Melon] = item.cell;
             }
