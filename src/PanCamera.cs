@@ -9,7 +9,7 @@ public class PanCamera : MonoBehaviour
 {
     public static PanCamera Instance;
 
-    public event Action EvnentFinishedViewMap;
+    public event Action EventFinishedViewMap;
 
     public CameraStateManager stateManager { get; private set; }
 
@@ -91,8 +91,8 @@ public class PanCamera : MonoBehaviour
     public void FinishedViewMap()
     {
         ChangeState(CameraState.Idle);
-        if (EvnentFinishedViewMap != null)
-            EvnentFinishedViewMap();
+        if (EventFinishedViewMap != null)
+            EventFinishedViewMap();
     }
 
     public void AutoPan()

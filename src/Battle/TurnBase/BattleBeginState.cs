@@ -98,7 +98,7 @@ namespace Battle.TurnBase
             // the state stays Begin.
             if (PanCamera.Instance != null)
             {
-                PanCamera.Instance.EvnentFinishedViewMap += OnFinishedViewMap;
+                PanCamera.Instance.EventFinishedViewMap += OnFinishedViewMap;
                 PanCamera.Instance.ViewAllMap();
 
                 GameManager.Instance.uiManager.ShowReadyGo(GamePlayUI.Instance.transform, null);
@@ -109,7 +109,7 @@ namespace Battle.TurnBase
         {
             // Unsubscribing first keeps a later ViewAllMap from starting another switch to
             // Playing.
-            PanCamera.Instance.EvnentFinishedViewMap -= OnFinishedViewMap;
+            PanCamera.Instance.EventFinishedViewMap -= OnFinishedViewMap;
             GameManager.Instance.StartCoroutine(ChangeToPlayAsync());
 
         }
