@@ -157,7 +157,7 @@ public class PlayerManager : BasePlayerManager
         // stepLeft is not recalculated here. It stays stale until BeginTurn.
         m_CurProcess = 0;
 
-        CheckIjekeGhost();
+        CheckIjikeGhost();
 
         // Removes this turn's cookie bonus, so it never carries into the next turn.
         if (m_MeringueCookieCount > 0)
@@ -189,7 +189,7 @@ public class PlayerManager : BasePlayerManager
     /// Counts power-cookie turns down once per EndTurn. At zero, the ghosts and pacman leave the
     /// power state; a count of zero is left alone.
     /// </summary>
-    public void CheckIjekeGhost()
+    public void CheckIjikeGhost()
     {
         if (pacman.powerCookieTurnLeft > 0)
         {
@@ -414,7 +414,7 @@ public class PlayerManager : BasePlayerManager
         }
     }
 
-    void ShowNextStepAllEnenmy()
+    void ShowNextStepAllEnemy()
     {
         Queue<ProcessGhostHandler> enemys = GameManager.Instance.battleManager.enemyManager.GetAllProcess();
 
