@@ -40,7 +40,7 @@ public class FloorUI : UIBase
 		/// <summary>
 		/// Counts loaded stage buttons across all floors. It is not reset within an instance.
 		/// </summary>
-		int i;
+		int m_LoadedStageCount;
 		#endregion
 
 		#region INEER CLASS
@@ -277,7 +277,7 @@ public class FloorUI : UIBase
 				foreach (FloorContainer floor in m_DataInfoManager.gameConfigData.FloorContainer) {
 						stageCount += floor.StageContainer.Length;
 				}
-				if (++i == stageCount) {
+				if (++m_LoadedStageCount == stageCount) {
 						complete ();
 				}
 		}
