@@ -33,7 +33,7 @@ public class BattleItemSlot : UIBase
     {
         m_BattleItem = item;
         // The label shows the saved amount, not the amount argument.
-        lblAmount.text = GameManager.Instance.dataInfoManager.playerData.GetItemAmount(m_BattleItem).ToString(); ;
+        lblAmount.text = GameManager.Instance.dataInfoManager.playerData.GetItemAmount(m_BattleItem).ToString();
         button.image.sprite = sprite;
     }
 

@@ -112,10 +112,9 @@ public class ClearStageGetItemUI : UIBase
 		ghosts = new Image[ghostEated];
 		for (int i = 0; i < ghostEated; i++)
 		{
-			GameObject ghost = Object.Instantiate(ghostTemplate) as GameObject;
+			GameObject ghost = Object.Instantiate(ghostTemplate);
 			ghost.transform.SetParent(ghostRoot, false);
-			Image img = ghost.GetComponent<Image>();
-			ghosts[i] = img;
+			ghosts[i] = ghost.GetComponent<Image>();
 		}
 
 		if (ghostEated > 0)

@@ -16,7 +16,6 @@ public class CommonButton : MonoBehaviour {
         button.transition = UnityEngine.UI.Selectable.Transition.Animation;
 
         Animator pacmanAnimator = this.gameObject.AddComponent<Animator>();
-        RuntimeAnimatorController pacmanControl = Resources.Load<RuntimeAnimatorController>(animatorPath);
-        pacmanAnimator.runtimeAnimatorController = pacmanControl;
+        pacmanAnimator.runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>(animatorPath);
     }
 }

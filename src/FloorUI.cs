@@ -210,8 +210,6 @@ public class FloorUI : UIBase
 				pacman.SetAsLastSibling ();
 				var startPos = pacman.transform.localPosition;
 				var endPos = new Vector3 (-58, 31, 0f);
-				var startime = Time.time;
-				float journeyLength = Vector3.Distance (startPos, endPos);
 				// Each frame moves 5·deltaTime of the remaining distance, so the motion slows near
 				// the end. It stops within 10 units and then snaps, and complete runs only after
 				// the snap.

@@ -250,7 +250,7 @@ public class GamePlayUI : UIBase
             UpdateCondition(MissionConditionType.Fruit);
             // Looks up a child named "Image" under the slider's parent. The effect takes its
             // texture from that image's sprite.
-            var imgFruit = sliderfruit.transform.transform.parent.FindChild("Image").GetComponent<Image>();
+            var imgFruit = sliderfruit.transform.parent.FindChild("Image").GetComponent<Image>();
             EffectManager.Play("Prefabs/Effect/FX_Cookie", imgFruit.transform, Vector3.zero, false, false, (go) =>
             {
                 var particle = go.transform.GetChild(0).GetComponent<ParticleSystem>();

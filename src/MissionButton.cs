@@ -144,7 +144,7 @@ public class MissionButton : MonoBehaviour
 			
 			GameObject go = new GameObject(((FruitName)fruitData.ID).ToString());
 			go.transform.SetParent(transform, false);
-			go.transform.localPosition = (Vector3)fruitData.GetPosition();
+			go.transform.localPosition = fruitData.GetPosition();
 			
 			Image im = go.AddComponent<Image>();
 			MissionHistory mission = GameManager.Instance.dataInfoManager.playerData.GetHistory(m_Stage);

@@ -323,7 +323,7 @@ public class MissionInfoUI : UIBase
 		{
 			MissionConditionContainer condition = m_StageContainer.ConditionContainer[i];
 			
-			GameObject go = Instantiate(missionItemTemplate) as GameObject;
+			GameObject go = Instantiate(missionItemTemplate);
 			go.transform.SetParent(missionRoot, false);
 			
 			// The mission type's integer value indexes both missionSprites and
