@@ -125,9 +125,9 @@ public class BattleSettingUI : UIBase
     {
         // The overlay is shown before the check, and both outcomes hide it.
         GameManager.Instance.uiManager.ShowLoadingUI(transform.root);
-        WWWHelper.CheckInternet(delegate (bool b)
+        WWWHelper.CheckInternet(delegate (bool connected)
         {
-            if (b == true)
+            if (connected == true)
             {
                 OnConectedInternet();
 

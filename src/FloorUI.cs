@@ -178,8 +178,8 @@ public class FloorUI : UIBase
 								ShowInfo ();
 								PushNotification.hasNotification = false;
 						} else {
-								WWWHelper.CheckNewInfomation (b => {
-										if (b) {
+								WWWHelper.CheckNewInfomation (isNew => {
+										if (isNew) {
 												ShowInfo ();
 										}
 								});

@@ -223,9 +223,9 @@ public class FullSettingUI : UIBase
         {
             m_Lock = false;
 
-            WWWHelper.CheckPage(link, delegate (bool b)
+            WWWHelper.CheckPage(link, delegate (bool pageAnswers)
             {
-                if (b == true)
+                if (pageAnswers == true)
                 {
                     GameManager.Instance.uiManager.ShowLoadingUI(transform.root);
                     m_WebViewSettingUI.Show();

@@ -409,9 +409,9 @@ public class GamePlayUI : UIBase
 
     private void CheckInternet()
     {
-        WWWHelper.CheckInternet((b) =>
+        WWWHelper.CheckInternet((connected) =>
             {
-                if (b)
+                if (connected)
                 {
                     OnConectedInternet();
                 }

@@ -188,15 +188,15 @@ public class ItemShopUI : UIBase
 				background.SetNativeSize ();
 		}
 
-		public void OnChangeCanViewAds (bool b)
+		public void OnChangeCanViewAds (bool canViewAds)
 		{
 				// Player data overrides the argument, so passing true can still hide the button.
 				if (!GameManager.Instance.dataInfoManager.playerData.CheckCanViewAdsItem ()) {
-						b = false;
+						canViewAds = false;
 				}
 
-				m_CanViewAds = b;
-				if (b) {
+				m_CanViewAds = canViewAds;
+				if (canViewAds) {
 
 						btnViewAds.image.color = new Color (1f, 1f, 1f, 1f);
 						btnViewAds.enabled = true;
@@ -221,8 +221,8 @@ public class ItemShopUI : UIBase
 
 		private void CheckInternet ()
 		{
-				WWWHelper.CheckInternet (b => {
-						if (b) {
+				WWWHelper.CheckInternet (connected => {
+						if (connected) {
 								OnConectedInternet ();
 						} else {
 								OnNotConnect ();

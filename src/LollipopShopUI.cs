@@ -187,8 +187,8 @@ public class LollipopShopUI : UIBase
 		// The overlay covers the shop until the connectivity check answers.
 		GameManager.Instance.uiManager.ShowLoadingUI(transform.root, null);
 		WWWHelper.CheckInternet(
-			delegate(bool b) {
-				if (b)
+			delegate(bool connected) {
+				if (connected)
 					OnConectedInternet();
 				else
 					OnNotConnect();

@@ -122,17 +122,17 @@ public class MissionInfoUI : UIBase
 		}
 	}
 	
-	public void OnChangeCanViewAds(bool b)
+	public void OnChangeCanViewAds(bool canViewAds)
 	{
 		// The incoming availability is overridden when an ad was already watched this showing or
 		// the player-data check refuses.
-		if(m_AlreadyviewAds) b = false;
+		if(m_AlreadyviewAds) canViewAds = false;
 		
-		if(!GameManager.Instance.dataInfoManager.playerData.CheckCanViewAdsHeart()) b = false;
+		if(!GameManager.Instance.dataInfoManager.playerData.CheckCanViewAdsHeart()) canViewAds = false;
 		
-		m_CanViewAds = b;
+		m_CanViewAds = canViewAds;
 		
-		if (b)
+		if (canViewAds)
 		{
 			btnViewAds.image.color = new Color(1f, 1f, 1f, 1f);
 			btnViewAds.enabled = true;
@@ -365,8 +365,8 @@ public class MissionInfoUI : UIBase
 	private void CheckInternet()
 	{
 		WWWHelper.CheckInternet(
-			delegate(bool b) {
-				if (b)
+			delegate(bool connected) {
+				if (connected)
 					OnConectedInternet();
 				else
 					OnNotConnect();
