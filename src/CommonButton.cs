@@ -15,7 +15,7 @@ public class CommonButton : MonoBehaviour {
         button = this.GetComponent<UnityEngine.UI.Button>();
         button.transition = UnityEngine.UI.Selectable.Transition.Animation;
 
-        Animator pacmanAnimator = this.gameObject.AddComponent<Animator>();
-        pacmanAnimator.runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>(animatorPath);
+        Animator animator = this.gameObject.AddComponent<Animator>();
+        animator.runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>(animatorPath);
     }
 }

@@ -35,10 +35,10 @@ public class SliderFruitManager : UIBase
 				public Image img;
 				public Sprite spriteOn;
 
-				public ImageStep (Image i, Sprite s)
+				public ImageStep (Image image, Sprite sprite)
 				{
-						img = i;
-						spriteOn = s;
+						img = image;
+						spriteOn = sprite;
 				}
 		}
 

@@ -33,7 +33,7 @@ public class SlidingPanelManager : MonoBehaviour
     private bool m_Locked;
     
     private PointerEventData m_PointerEventData;
-    private Transform m_Transfrom;
+    private Transform m_Transform;
 
     public bool sound;
 
@@ -69,7 +69,7 @@ public class SlidingPanelManager : MonoBehaviour
             pageDotController.SetPageNum(m_Panels.Length);
             pageDotController.SetPageIndex(0);
         }
-        m_Transfrom = transform;
+        m_Transform = transform;
     }
 
     void OnDestroy()

@@ -21,11 +21,11 @@ public class UseBarrierJellyItemUI : UIBase
 				// Show.
 				listObject = new List<GameObject> ();
 				listArrow = new List<GameObject> ();
-				foreach (var i in map.fruitObjects) {
+				foreach (var fruit in map.fruitObjects) {
 						// Only active fruit cells that do not already hold a barrier jelly become
 						// targets.
-						if (i.Value.activeInHierarchy && !map.IsCellContantBarrierJelly (i.Key)) {
-								listObject.Add (i.Value);
+						if (fruit.Value.activeInHierarchy && !map.IsCellContantBarrierJelly (fruit.Key)) {
+								listObject.Add (fruit.Value);
 						}
 				}
 
