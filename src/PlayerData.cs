@@ -81,13 +81,13 @@ public class PlayerData
     /// </summary>
     public void GetTimerLeft(out int minute, out int second, out int heartAdd)
     {
-        int miunte = GameManager.Instance.dataInfoManager.gameConfigData.LifeRecoveryTime;
+        int recoverySeconds = GameManager.Instance.dataInfoManager.gameConfigData.LifeRecoveryTime;
 
         TimeSpan different = DateTime.Now - lastTimeAddHeart;
-        heartAdd = (int)(different.TotalSeconds / miunte);
+        heartAdd = (int)(different.TotalSeconds / recoverySeconds);
         if (heartAdd > 0)
         {
-            int offsetSecond = heartAdd * miunte;
+            int offsetSecond = heartAdd * recoverySeconds;
             // Advance by whole intervals instead of setting to now, so the part of an interval
             // already waited carries over.
             lastTimeAddHeart = lastTimeAddHeart.AddSeconds(offsetSecond);
@@ -96,7 +96,7 @@ public class PlayerData
 
         // If AddHeart filled the hearts, lastTimeAddHeart is now and the countdown shows a full
         // interval.
-        DateTime compareTime = lastTimeAddHeart.AddSeconds(miunte);
+        DateTime compareTime = lastTimeAddHeart.AddSeconds(recoverySeconds);
         TimeSpan next = compareTime - DateTime.Now;
 
         minute = next.Minutes;
