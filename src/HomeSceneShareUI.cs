@@ -73,7 +73,7 @@ public class HomeSceneShareUI : UIBase
         EventDispatcher.AddEventListener("OnDownloadGameConfigFinished", OnDownloadFileConfigFinished);
         EventDispatcher.AddEventListener("OnDownloadPlayerDataFinished", OnRequestPlayerDataFinished);
 
-        if (GameManager.Instance.dataInfoManager.playerData.IsFristLogin() == true)
+        if (GameManager.Instance.dataInfoManager.playerData.IsFirstLogin() == true)
         {
             GameManager.Instance.sceneManager.LoadScene("IntroScene");
             GAManager.Instance.LogScreen(SceneNameLog.Home);

@@ -107,7 +107,7 @@ public class PlayerData
     /// True only on the first call on this device. The flag is written on every call, so any later
     /// call returns false.
     /// </summary>
-    public bool IsFristLogin()
+    public bool IsFirstLogin()
     {
         int value = PlayerPrefs.GetInt("FirstLogin", 0);
         PlayerPrefs.SetInt("FirstLogin", 1);
