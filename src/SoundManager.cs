@@ -36,12 +36,12 @@ public class SoundManager : MonoBehaviour {
 	/// </summary>
 	/// <param name="fileName"></param>
 	/// <returns></returns>
-	public AudioClip GetAudioClip(string fileName, bool bgMuisc = false)
+	public AudioClip GetAudioClip(string fileName, bool bgMusic = false)
 	{
 		AudioClip clip;
 		string path = SoundPath;
 
-		if (bgMuisc)
+		if (bgMusic)
 			path = MusicPath;
 
 		// Cache key is the file name without its folder, so a sound and a music track with the
