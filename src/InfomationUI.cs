@@ -140,10 +140,10 @@ public class InfomationUI : UIBase
 		// the left edge, the right one the max marker's from the right edge.
 		int standardHeight = 1136;
 		
-		float width1 = m_RectPanel.sizeDelta.x;
+		float panelWidth = m_RectPanel.sizeDelta.x;
 		
-		int left    = (int)(min.anchoredPosition.x / width1 * UniWebViewHelper.screenWidth);
-		int right   = (int)((width1 - max.anchoredPosition.x) / width1 * UniWebViewHelper.screenWidth);
+		int left    = (int)(min.anchoredPosition.x / panelWidth * UniWebViewHelper.screenWidth);
+		int right   = (int)((panelWidth - max.anchoredPosition.x) / panelWidth * UniWebViewHelper.screenWidth);
 		int top     = (int)(topLeft.y / standardHeight * UniWebViewHelper.screenHeight);
 		int bottom  = (int)(bottomRight.y / standardHeight * UniWebViewHelper.screenHeight);
 		
