@@ -54,8 +54,8 @@ public class MaioAdsAndroidManager : BaseAds {
         }
         Debug.Log("[***]ViewAds");
 
-        AndroidJavaClass maioClass2 = new AndroidJavaClass("maiounitysample.maiounitylibrary.MaioBridge");
-        maioClass2.CallStatic("show");
+        AndroidJavaClass maioBridge = new AndroidJavaClass("maiounitysample.maiounitylibrary.MaioBridge");
+        maioBridge.CallStatic("show");
     }
 
     /// <summary>
