@@ -11,8 +11,7 @@ public class MaioAdsAndroidManager : BaseAds {
     {
         Debug.Log("AdsManager create");
         GameObject go = new GameObject("MaioAdsAndroidManager");
-        MaioAdsAndroidManager manager = go.AddComponent<MaioAdsAndroidManager>();
-        return manager;
+        return go.AddComponent<MaioAdsAndroidManager>();
     }
 
     void Start()
@@ -65,8 +64,7 @@ public class MaioAdsAndroidManager : BaseAds {
     public void OnChangedCanShowEventHandler(bool newValue)
     {
         Debug.Log("[***] OnChangedCanShowEventHandler bool = " + newValue);
-        bool b = newValue;
-        ChangeCanViewAds(b);
+        ChangeCanViewAds(newValue);
     }
 
     /// <summary>
@@ -76,8 +74,7 @@ public class MaioAdsAndroidManager : BaseAds {
     public void OnChangedCanShowEventHandler(string newValue)
     {
         Debug.Log("[***] OnChangedCanShowEventHandler string = " + newValue);
-        bool b = bool.Parse(newValue);
-        ChangeCanViewAds(b);
+        ChangeCanViewAds(bool.Parse(newValue));
     }
 
     public string SdkVersion()

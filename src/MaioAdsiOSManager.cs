@@ -6,8 +6,7 @@ public class MaioAdsiOSManager : BaseAds
     {
         Debug.Log("AdsManager create");
         GameObject go = new GameObject("MaioAdsiOSManager");
-        MaioAdsiOSManager manager = go.AddComponent<MaioAdsiOSManager>();
-        return manager;
+        return go.AddComponent<MaioAdsiOSManager>();
     }
 
     void Start()

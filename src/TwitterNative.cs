@@ -24,8 +24,7 @@ public class TwitterNative : MonoBehaviour
     {
         GameObject obj = new GameObject("TwitterNative");
 
-        TwitterNative native = obj.AddComponent<TwitterNative>();
-        return native;
+        return obj.AddComponent<TwitterNative>();
     }
 
     public void Init(TwitterSocial social)
