@@ -19,11 +19,11 @@ public class AdsManager
         m_ads = null;
     }
 
-    public void ChangeCanViewAds(bool b)
+    public void ChangeCanViewAds(bool canViewAds)
     {
         if (OnChangeCanViewAds != null)
         {
-            OnChangeCanViewAds(b);
+            OnChangeCanViewAds(canViewAds);
         }
     }
 

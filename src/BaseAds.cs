@@ -12,9 +12,9 @@ public class BaseAds : MonoBehaviour {
         m_AdsManager = adsManager;
     }
 
-    protected virtual void ChangeCanViewAds(bool b)
+    protected virtual void ChangeCanViewAds(bool canViewAds)
     {
-        m_AdsManager.ChangeCanViewAds(b);
+        m_AdsManager.ChangeCanViewAds(canViewAds);
     }
 
     protected virtual void ViewAdsCompleted()
