@@ -208,7 +208,6 @@ public class FloorUI : UIBase
 				}
 				pacman.SetParent (missionButton.transform, true);
 				pacman.SetAsLastSibling ();
-				var startPos = pacman.transform.localPosition;
 				var endPos = new Vector3 (-58, 31, 0f);
 				// Each frame moves 5·deltaTime of the remaining distance, so the motion slows near
 				// the end. It stops within 10 units and then snaps, and complete runs only after
